@@ -1,0 +1,20 @@
+using BelbeTia.Core.Collections;
+using BelbeTia.Core.Configuration;
+
+namespace BelbeTia.Core.Diagnostics
+{
+    /// <summary>
+    /// Bounded history of tracking calls, built on FixedQueue.
+    /// </summary>
+    public class TrackingHistory : FixedQueue
+    {
+        public TrackingHistory(int size)
+            : base(0)
+        {
+        }
+
+        public void Add(TrackingHistoryItem thi)
+        {
+        }
+    }
+}

@@ -1,0 +1,272 @@
+using System;
+using System.Collections.Generic;
+using BelbeTia.ServiceSystem;
+using System.Collections;
+using BelbeTia.Core;
+using System.IO;
+using BelbeTia.Core.Diagnostics;
+
+namespace BelbeTia.Services
+{
+	#region FullData
+
+	//---------------------------------------------------------
+	// FullData
+	//---------------------------------------------------------
+	//
+	// A pretty standard data/cache class. There are some things of note, as mentioned below:
+	//		1. [see file name] Access to full services is done by file, not directory. Technically a service
+	//			could exist without a service file (ie, we could generate "new ServiceFile")
+	//		2. [see delayed set] Anything that changes the list of items, i.e. Removal, Adding, or Replacing
+	//			services should set "changed" to true! When ClearCache is called (or IO discretion) the data will
+	//			be saved for future use. This shields against excessive calls to Save() that would bog down
+	//			the user's computer (i.e. Setup Wizard)
+	//
+	public class FullData
+	{
+		#region Variables
+
+		/* [see file name] */
+		private string					file;
+
+		/* Loaded when needed */
+		private Hashtable				data = null;
+	
+		#endregion
+	
+		#region Constructors
+
+		/* [see file name] */
+		public FullData(string f)
+		{
+			file	= f;
+			data	= null;
+			changed = false;
+		}
+
+		#endregion
+
+		#region Properties
+	
+		public Hashtable Items
+		{
+			get
+			{
+				if(data == null)
+					Load();
+				return data;
+			}
+		}
+	
+		public void ClearCache()
+		{
+			// Save only logs its errors, so the items are dropped here whether or not they were
+			// written.
+			Save();
+
+			// Setting data null (this is our unloading cue)
+			data = null;
+		}
+
+		public void Load()
+		{
+			bool success = false;
+			try
+			{
+				// [see file name]
+				if(!File.Exists(file))
+				{
+					// Returning here still runs the finally block, so a missing file leaves data
+					// as an empty table rather than null.
+					return;
+				}
+
+				// Do our deserialize!
+				FullInfo[] temp = (FullInfo[])Serializer.Deserialize(file, typeof(FullInfo[]));
+				if(temp == null)
+				{
+					return;
+				}
+						
+				// Move 'em over
+				data = new Hashtable(temp.Length);
+				// A duplicate ID replaces the earlier entry, so the table may hold fewer items
+				// than the file.
+				foreach(FullInfo fInfo in temp)
+					data[fInfo.ID] = fInfo;
+
+				success = true;
+			}
+			catch
+			{
+				Log.Warning("Unable to load full service data from: " + file);
+			}
+			finally
+			{
+				// In case of any kind of count-modifying exception
+				if(success == false)
+				{
+					// On any failure the table is emptied and the file deleted; Changed keeps
+					// whatever value it had.
+					try
+					{
+						// Nix cache, clear file
+						data = new Hashtable();
+
+						if(File.Exists(file))
+							File.Delete(file);
+					}
+					catch {}
+				}
+			}
+		}
+
+		public void Save()
+		{
+			// Could not have been loaded
+			if(data == null)
+				return;
+			if(changed == false)
+				return;
+
+			try
+			{
+				// Hashtable order is not defined, so items are not written in any set order.
+				FullInfo[] temp = new FullInfo[data.Count];
+				data.Values.CopyTo(temp, 0);
+				Serializer.Serialize(file, temp);
+
+				// Cleared only after a successful write, so a failed save is tried again on the
+				// next Save.
+				changed = false;
+			}
+			catch
+			{
+				Log.Error("Unable to save full service data to: " + file);
+			}
+		}
+
+		/// <summary>
+		/// True from the first Items access or Load until ClearCache.
+		/// </summary>
+		public bool IsLoaded
+		{
+			get
+			{
+				return (data != null);
+			}
+		}
+
+		#region Delayed save information
+		/* Set this to "true" to cue to a save */
+		private bool			changed;
+		public bool Changed
+		{
+			get { return changed; }
+			set { changed = value; }
+		}
+		#endregion
+
+		#endregion
+	}
+
+	//---------------------------------------------------------
+	#endregion
+
+	#region ServiceImage
+
+	//---------------------------------------------------------
+	// ServiceImage
+	//---------------------------------------------------------
+	//
+	public class ServiceImage
+	{
+		#region Enums
+
+		/// <summary>
+		/// Each value times 40 is the y offset of that view's 80x40 band in the tab image: Normal
+		/// 0, Disabled 40, Hover 80.
+		/// </summary>
+		public enum ServiceImageView
+		{
+			Normal		= 0,
+			Disabled	= 1,
+			Hover		= 2
+		}
+
+		#endregion
+
+		#region Constants
+
+		public static int	ImageWidth		= 80;
+		public static int	ImageHeight		= 40;
+		public static string FileName		= "service_tab.png";
+
+		#endregion
+
+		#region Methods
+
+		public static System.Drawing.Image LoadImage(Service service, ServiceImageView view)
+		{
+			if(service == null)
+				return null;
+
+			return LoadImage(service.GetFilePath(FileName), view);
+		}
+
+		public static System.Drawing.Image LoadImage(string path, ServiceImageView view)
+		{
+			if(string.IsNullOrEmpty(path))
+				return null;
+
+			// Init
+			System.Drawing.Rectangle	source;
+			System.Drawing.Image		newImage	= null;
+			System.Drawing.Image		oldImage	= null;
+			
+			// Our local images
+			System.Drawing.Rectangle	dest		= new System.Drawing.Rectangle(0, 0, ImageWidth, ImageHeight);
+
+			// Determine which source rectangle
+			if(view == ServiceImageView.Disabled)
+				source = new System.Drawing.Rectangle(0, 40, 80, 40);
+			else if(view == ServiceImageView.Hover)
+				source = new System.Drawing.Rectangle(0, 80, 80, 40);
+			else
+				source = new System.Drawing.Rectangle(0, 0, 80, 40);
+
+			// Get portion of image needed for the state
+			// (This explains the try-finally; we need to catch any image errors, since this image comes from the service file
+			try
+			{
+				oldImage = System.Drawing.Image.FromFile(path, true);
+				if(oldImage == null)
+					return null;
+
+				newImage = new System.Drawing.Bitmap(ImageWidth, ImageHeight);
+
+				using(System.Drawing.Graphics imageGraphics = System.Drawing.Graphics.FromImage(newImage))
+					imageGraphics.DrawImage(oldImage, dest, source, System.Drawing.GraphicsUnit.Pixel);
+			}
+			catch(Exception e)
+			{
+				Log.Warning("Problem encountered loading service image", e);
+			}
+			finally
+			{
+				// Disposing in finally also covers the early return and releases the file lock
+				// Image.FromFile holds.
+				if(oldImage != null)
+					oldImage.Dispose();
+			}
+
+			// Set new image
+			return newImage;
+		}
+
+		#endregion
+	}
+
+	//---------------------------------------------------------
+	#endregion
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace BelbeTia.VEngineNet
+{
+    public class GM3ListSource : ListSource
+    {
+        public unsafe void Init(string queryForGamename, ServerType serverType, string queryFromGamename, string queryFromKey, int queryFromVersion, string serverFilter, [MarshalAs(UnmanagedType.U1)] bool getTopLevelData)
+        {
+            // Sets a shared native flag before the init call. The call depends on this global, so
+            // concurrent Init calls share it.
+            NativeMethods.__GSIACResult = 1;
+            // Each string is converted to a native char buffer that must be freed after the call.
+            // The engine must copy any string it keeps.
+            sbyte* ptr = MarshalHelper.StringToCharPtr(queryForGamename);
+            sbyte* ptr2 = MarshalHelper.StringToCharPtr(queryFromGamename);
+            sbyte* ptr3 = MarshalHelper.StringToCharPtr(queryFromKey);
+            sbyte* ptr4 = MarshalHelper.StringToCharPtr(serverFilter);
+            NativeMethods.GM3ListSourceInit(this.gm3ListSource, ptr, (int)serverType, ptr2, ptr3, queryFromVersion, ptr4, getTopLevelData);
+            MarshalHelper.FreeCharPtr(ptr);
+            MarshalHelper.FreeCharPtr(ptr2);
+            MarshalHelper.FreeCharPtr(ptr3);
+            MarshalHelper.FreeCharPtr(ptr4);
+        }
+
+        /// <summary>
+        /// Suppresses finalization, then runs the base finalizer directly to do the cleanup now.
+        /// </summary>
+        public void Release()
+        {
+            GC.SuppressFinalize(this);
+            base.Finalize();
+        }
+
+        private unsafe VEGM3ListSource* gm3ListSource;
+    }
+}
