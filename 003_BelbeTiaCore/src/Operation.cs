@@ -17,6 +17,7 @@ namespace BelbeTia.Core
 	public abstract class Operation
 	{
 		private OperationState state = OperationState.Pending;
+		private string reason;
 		protected int retries;
 		protected int retryDelay = 5000; // milliseconds
 		protected object owner;
@@ -91,8 +92,10 @@ namespace BelbeTia.Core
 			// its code needs to issue a Close();
 			if (!Completed)
 			{
-				// OnCancelling runs only while not completed, which includes Pending. The state
-				// becomes Cancelled in every case, even after success.
+				// OnCancelling runs only while not completed, which includes Pending, and in the
+				// Cancelling state, so it may still Refuse. The state becomes Cancelled in every
+				// case, even after success.
+				SetState(OperationState.Cancelling);
 				OnCancelling();
 			}
 
@@ -144,6 +147,64 @@ namespace BelbeTia.Core
 		public OperationState State
 		{
 			get { return state; }
+		}
+
+		/// <summary>
+		/// The reason given by the last Fault or Refuse; null when there was none.
+		/// </summary>
+		public string Reason
+		{
+			get { return reason; }
+		}
+
+		/// <summary>
+		/// The current state, for derived operations.
+		/// </summary>
+		protected OperationState _state
+		{
+			get { return state; }
+		}
+
+		/// <summary>
+		/// Marks the operation Succeeded, unless it has already finished.
+		/// </summary>
+		protected void NotifyComplete()
+		{
+			if (CanFinish)
+			{
+				SetState(OperationState.Succeeded);
+			}
+		}
+
+		/// <summary>
+		/// Marks the operation Failed with its reason, unless it has already finished.
+		/// </summary>
+		protected void Fault(string msg)
+		{
+			Finish(OperationState.Failed, msg);
+		}
+
+		/// <summary>
+		/// Marks the operation Refused with its reason, unless it has already finished.
+		/// </summary>
+		protected void Refuse(string msg)
+		{
+			Finish(OperationState.Refused, msg);
+		}
+
+		private void Finish(OperationState s, string msg)
+		{
+			if (CanFinish)
+			{
+				reason = msg;
+				SetState(s);
+			}
+		}
+
+		private bool CanFinish
+		{
+			// Not yet finished: Pending, Executing, or Cancelling while OnCancelling runs.
+			get { return state <= OperationState.Executing || state == OperationState.Cancelling; }
 		}
 
 		protected virtual void OnStateChanged()

@@ -14,7 +14,7 @@ namespace BelbeTia.Presence
 		/// <summary>
 		/// Initializes a connection operation by the connection that originated it.
 		/// </summary>
-		public OperationConnection(Connection conn) : base(null)
+		public OperationConnection(Connection conn) : base(conn)
 		{
 			_conn = conn;
 			// Every connection operation listens for network errors from construction, so a
@@ -60,6 +60,15 @@ namespace BelbeTia.Presence
 				// holding this operation alive and refusing it again later.
 				_conn.Error -= new System.EventHandler(connection_Error);
 			}
+			base.OnStateChanged();
+		}
+
+		/// <summary>
+		/// The connection that originated this operation.
+		/// </summary>
+		protected Connection Connection
+		{
+			get { return _conn; }
 		}
 
 		/////////////////////

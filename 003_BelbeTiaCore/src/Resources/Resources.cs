@@ -1,0 +1,3 @@
+namespace BelbeTia.Core.Resources
+{
+}
