@@ -1,3 +1,4 @@
+// The namespace of Core's resources; Operation.cs imports it.
 namespace BelbeTia.Core.Resources
 {
 }
