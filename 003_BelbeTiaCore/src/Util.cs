@@ -284,4 +284,70 @@ namespace BelbeTia.Core
             PlaySound(soundFile, IntPtr.Zero, SND_ASYNC | SND_NODEFAULT | SND_NOSTOP | SND_FILENAME);
         }
     }
+
+	/// <summary>
+	/// Small string and path helpers used throughout the framework.
+	/// </summary>
+	public static class Util
+	{
+		/// <summary>True for null or "".</summary>
+		public static bool IsEmpty(string s)
+		{
+			return s == null || s.Length == 0;
+		}
+
+		/// <summary>True when the text is one or more digits.</summary>
+		public static bool IsNumeric(string s)
+		{
+			if (IsEmpty(s))
+				return false;
+			foreach (char c in s)
+				if (!char.IsDigit(c))
+					return false;
+			return true;
+		}
+
+		/// <summary>Escapes the XML markup characters of a text so it can stand as element text.</summary>
+		public static string XmlEscape(string s)
+		{
+			if (s == null)
+				return null;
+			return s.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("'", "&apos;");
+		}
+
+		/// <summary>The exact inverse of <see cref="XmlEscape"/>.</summary>
+		public static string XmlUnescape(string s)
+		{
+			if (s == null)
+				return null;
+			return s.Replace("&apos;", "'").Replace("&quot;", "\"").Replace("&gt;", ">").Replace("&lt;", "<").Replace("&amp;", "&");
+		}
+
+		/// <summary>
+		/// Gives a path one separator style (backslashes) with no doubled separators; the case of
+		/// the text is kept.
+		/// </summary>
+		public static string FixPath(string path)
+		{
+			if (path == null)
+				return null;
+			path = path.Replace('/', '\\');
+			while (path.IndexOf(@"\\") >= 0)
+				path = path.Replace(@"\\", @"\");
+			return path;
+		}
+
+		/// <summary>
+		/// Joins a folder and a relative part taken from data, such as @"..\bin\x.exe" or @"\x.exe":
+		/// unlike Path.Combine, a part that starts with a separator is still joined to the folder.
+		/// </summary>
+		public static string CombinePaths(string folder, string part)
+		{
+			if (IsEmpty(folder))
+				return part;
+			if (IsEmpty(part))
+				return folder;
+			return FixPath(folder.TrimEnd('\\', '/') + @"\" + part.TrimStart('\\', '/'));
+		}
+	}
 }

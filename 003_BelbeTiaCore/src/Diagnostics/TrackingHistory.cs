@@ -9,12 +9,13 @@ namespace BelbeTia.Core.Diagnostics
     public class TrackingHistory : FixedQueue
     {
         public TrackingHistory(int size)
-            : base(0)
+            : base(size)
         {
         }
 
         public void Add(TrackingHistoryItem thi)
         {
+            Enqueue(thi);
         }
     }
 }

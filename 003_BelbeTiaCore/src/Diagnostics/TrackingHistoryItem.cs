@@ -10,10 +10,12 @@ namespace BelbeTia.Core.Diagnostics
     public class TrackingHistoryItem
     {
         private string arguments;
+        private DateTime when;
 
         public TrackingHistoryItem(DateTime when, string arguments)
             : base()
         {
+            this.when = when;
             this.arguments = arguments;
         }
 
@@ -21,10 +23,11 @@ namespace BelbeTia.Core.Diagnostics
         {
             get
             {
-                return DateTime.MinValue;
+                return when;
             }
             set
             {
+                when = value;
             }
         }
 
