@@ -5,6 +5,12 @@ namespace BelbeTia.VEngineNet
 {
     public class GM3ListSource : ListSource
     {
+        public unsafe GM3ListSource()
+        {
+            this.gm3ListSource = NativeMethods.CreateGM3ListSource();
+            base.Handle = (VEListSource*)this.gm3ListSource;
+        }
+
         public unsafe void Init(string queryForGamename, ServerType serverType, string queryFromGamename, string queryFromKey, int queryFromVersion, string serverFilter, [MarshalAs(UnmanagedType.U1)] bool getTopLevelData)
         {
             // Sets a shared native flag before the init call. The call depends on this global, so

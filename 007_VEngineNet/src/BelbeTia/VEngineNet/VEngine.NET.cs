@@ -1,3 +1,6 @@
+using System;
+using System.Runtime.InteropServices;
+
 namespace BelbeTia.VEngineNet
 {
     public enum BatchUpdateState
@@ -87,6 +90,25 @@ namespace BelbeTia.VEngineNet
         void FullDataUpdated(int serverIndex);
     }
 
+    /// <summary>
+    /// Callbacks the engine makes inline on its own thread while it builds the display, so they
+    /// cannot be marshalled to another thread.
+    /// </summary>
+    public unsafe interface IVEngineSyncCallbacks
+    {
+        /// <summary>
+        /// True keeps the server in the display.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        bool ClientFilter(VEngine* vEngine, int serverIndex);
+
+        /// <summary>
+        /// Compares two servers: less than zero puts serverIndex1 first, zero leaves the order to
+        /// the engine.
+        /// </summary>
+        int ClientSort(VEngine* vEngine, int serverIndex1, int serverIndex2);
+    }
+
     public enum KeyType
     {
         Server,
@@ -120,7 +142,39 @@ namespace BelbeTia.VEngineNet
         FullQueryAndPing
     }
 
+    /// <summary>
+    /// How the engine stores the value of a top-level rule.
+    /// </summary>
+    public enum RuleStorageMethod
+    {
+        String,
+
+        Int
+    }
+
+    /// <summary>
+    /// The kind of server list a GM3 list source asks the master server for.
+    /// </summary>
+    public enum ServerType
+    {
+        Internet,
+
+        Lan
+    }
+
     public delegate void TLDCallbackDelegate(int serverIndex, string key);
+
+    /// <summary>
+    /// Bit flags: where the engine takes a top-level rule's value from. MasterServer is the list a
+    /// source gets when it asks for top-level data; ServerQuery is the server's own answer.
+    /// </summary>
+    [Flags]
+    public enum TldObtainFrom
+    {
+        MasterServer = 1,
+
+        ServerQuery
+    }
 
     /// <summary>
     /// Bit flags: a server's state byte can hold several at once. HasTLD has the value 2.

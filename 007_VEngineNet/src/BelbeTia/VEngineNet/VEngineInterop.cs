@@ -87,14 +87,13 @@ namespace BelbeTia.VEngineNet
         /// </summary>
         public unsafe void SetSortParameters([MarshalAs(UnmanagedType.U1)] bool useSortCallback, string[] sortKeys, bool[] sortAsc, int numSortKeys)
         {
-            // Array size is the key count times 4 bytes per pointer, which assumes 32-bit
-            // pointers. The cap at 1073741823 keeps count*4 within uint; above it the request
-            // becomes uint.MaxValue.
+            // Array size is the key count times the pointer size. The cap keeps the product
+            // within uint; above it the request becomes uint.MaxValue.
             int num = sortKeys.Length;
             uint num2;
-            if ((long)num <= 1073741823L)
+            if ((long)num <= (long)(uint.MaxValue / (uint)sizeof(sbyte*)))
             {
-                num2 = (uint)num * 4U;
+                num2 = (uint)num * (uint)sizeof(sbyte*);
             }
             else
             {
@@ -234,10 +233,9 @@ namespace BelbeTia.VEngineNet
         }
 
         /// <summary>
-        /// gamenameOut is a by-value string, so the text read here never reaches the caller.
         /// maxLength sets the native buffer size in bytes.
         /// </summary>
-        public unsafe void GetGamename(int serverIndex, string gamenameOut, int maxLength)
+        public unsafe void GetGamename(int serverIndex, out string gamenameOut, int maxLength)
         {
             sbyte* ptr = (sbyte*)NativeMethods.@new((uint)maxLength);
             NativeMethods.EngineGetGamename(this.engine, serverIndex, ptr, maxLength);
