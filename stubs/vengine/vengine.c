@@ -6,7 +6,8 @@
  * Here a list source's master server is a fixture file under the engine's disk root,
  * <disk root>/<gamename>.servers, and each game server's answer is its line in that file:
  *     ip:port <TAB> ping in ms, or - when the server does not answer <TAB> key=value <TAB> ...
- * The file is read again on every query, so a changed line is seen by the next update.
+ * The file is read again on every query, so a changed line is seen by the next update. A
+ * source's server filter keeps the lines whose values pass it ("numplayers > 0 and mapname = x").
  * Everything else is computed from what the engine is given: the server table with int and string
  * values, batch and single-server updates on a worker thread with progress and per-server
  * callbacks, the display (hard ping filter, client filter callback, sort keys or client sort
@@ -350,6 +351,29 @@ static void throttle(Engine *e)
 {
 	if (e->packetsPerSecond > 0) usleep(1000000 / e->packetsPerSecond);
 }
+/* The master server's filter: clauses "key op value" joined by "and", op one of = != < > <= >=. */
+static int passes_filter(const char *filter, Values *values)
+{
+	if (!filter || !*filter) return 1;
+	char *copy = strdup(filter), *clause = copy, *next;
+	int pass = 1;
+	for (; pass && clause; clause = next) {
+		char *and = strcasestr(clause, " and ");
+		next = and ? and + 5 : NULL;
+		if (and) *and = 0;
+		char key[128], op[3], text[256];
+		if (sscanf(clause, " %127[^=!<> ] %2[=!<>] %255[^\n]", key, op, text) != 3) { pass = 0; break; }
+		for (char *t = text + strlen(text); t > text && (t[-1] == ' ' || t[-1] == '\''); ) *--t = 0;
+		char *want = text[0] == '\'' ? text + 1 : text;
+		Value wanted = { key, want, 0, 0 };
+		Value *have = values_find(values, key);
+		int r = have ? compare_values(have, &wanted) : 0;
+		pass = have && (!strcmp(op, "=") ? r == 0 : !strcmp(op, "!=") ? r != 0 : !strcmp(op, "<") ? r < 0
+			: !strcmp(op, ">") ? r > 0 : !strcmp(op, "<=") ? r <= 0 : !strcmp(op, ">=") ? r >= 0 : 0);
+	}
+	free(copy);
+	return pass;
+}
 static void run_source_update(Engine *e)
 {
 	Events ev = {0};
@@ -364,7 +388,7 @@ static void run_source_update(Engine *e)
 		if (!f) continue;
 		while (fgets(line, sizeof line, f)) {
 			uint32_t ip; uint16_t port; int ping; Values values = {0};
-			if (parse_line(line, &ip, &port, &ping, &values)) {
+			if (parse_line(line, &ip, &port, &ping, &values) && passes_filter(src->filter, &values)) {
 				int i = add_server(e, ip, port, src->gamename);
 				if (src->getTld) apply_rules(e, i, &values, FROM_MASTER, &ev);
 			}

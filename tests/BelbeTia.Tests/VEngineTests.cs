@@ -49,11 +49,11 @@ namespace BelbeTia.Tests
         }
 
         // A new engine over the fixture list, after a full batch update.
-        VEngineInterop Updated(Recorder rec, Action<VEngineInterop> before = null)
+        VEngineInterop Updated(Recorder rec, Action<VEngineInterop> before = null, string filter = null)
         {
             var engine = NewEngine(rec);
             var source = new GM3ListSource();
-            source.Init("game", ServerType.Internet, "client", "key", 1, null, false);
+            source.Init("game", ServerType.Internet, "client", "key", 1, filter, false);
             engine.AddListSource(source);
             before?.Invoke(engine);
             engine.StartBatchUpdate(AllSteps, 1);
@@ -101,6 +101,13 @@ namespace BelbeTia.Tests
             Assert.Equal(-1, engine.GetUpdateAge(2));
             engine.GetGamename(3, out string gamename, 32);
             Assert.Equal("game", gamename);
+        }
+
+        [Fact]
+        public void SourceFilterChoosesTheServers()
+        {
+            var engine = Updated(new Recorder(), null, "numplayers >= 3 and hostname != 'Echo'");
+            Assert.Equal(new[] { "A", "B" }, Names(engine));
         }
 
         [Fact]
