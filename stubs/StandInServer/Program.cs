@@ -14,6 +14,9 @@ namespace StandInServer
 		/// <summary>The hosts this program can start, by the name given on its command line.</summary>
 		public static readonly Dictionary<string, Action<int, string>> Hosts = new Dictionary<string, Action<int, string>>(StringComparer.OrdinalIgnoreCase)
 		{
+			{ "files", FileHost.Start },
+			{ "metrics", MetricsHost.Start },
+			{ "usagecheck", UsageCheckHost.Start },
 		};
 
 		public static int Main(string[] args)
