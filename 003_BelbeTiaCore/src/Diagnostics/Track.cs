@@ -5,7 +5,8 @@ namespace BelbeTia.Core.Diagnostics
 {
     public sealed class Track
     {
-        private static Settings tracking;
+        // The usage counters are kept in a file of their own, beside each context's settings file.
+        private static Settings tracking = new Settings("tracking.xml");
 
         public Track()
             : base()
