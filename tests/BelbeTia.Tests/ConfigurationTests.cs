@@ -36,8 +36,10 @@ namespace BelbeTia.Tests
         class ChatOptions : OptionsBase
         {
             public static readonly Setting VolumeSetting = new Setting("Chat.Sounds.Volume", 50);
+            readonly string path;
+            public ChatOptions(string path) { this.path = path; }
             public override string Key { get { return "Chat"; } }
-            public override string Path { get { return "p1"; } }
+            public override string Path { get { return path; } }
             public override string ProfileID { get { return "7"; } }
             public int Volume { get { return (int)GetSetting(VolumeSetting); } set { SetSetting(VolumeSetting, value); } }
         }
@@ -69,17 +71,20 @@ namespace BelbeTia.Tests
         [Fact]
         public void OptionsAreToldOfTheirOwnChangesOnly()
         {
-            var mine = new ChatOptions();
-            var other = new ChatOptions();
+            var mine = new ChatOptions("p1");
+            var other = new ChatOptions("p1");
+            var elsewhere = new ChatOptions("p3");
             var changed = new System.Collections.Generic.List<string>();
             mine.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 
             Assert.Equal(50, mine.Volume);
             other.Volume = 70;
+            elsewhere.Volume = 60;
             Assert.Empty(changed);
             mine.Volume = 80;
             Assert.Equal(new[] { "Volume" }, changed);
             Assert.Equal(80, mine.Volume);
+            Assert.Equal(60, elsewhere.Volume);
 
             Settings.Write();
             var r = new XmlFileStorageHandler(Uri(Path.Combine("p1", Information.SettingFileName)));
