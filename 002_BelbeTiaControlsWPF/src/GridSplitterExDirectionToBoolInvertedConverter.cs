@@ -11,6 +11,17 @@ namespace BelbeTia.Controls.WPF
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             object direction = BoolToGridSplitterExDirectionConverter.DoConvertBack(value, targetType, parameter, culture);
+            if(direction is bool)
+            {
+                direction = !((bool)direction);
+            }
+            return direction;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            object direction = BoolToGridSplitterExDirectionConverter.DoConvert(value, targetType, parameter, culture);
+
             if(direction is GridSplitterExDirection)
             {
                 GridSplitterExDirection parameterDirection;
@@ -26,17 +37,6 @@ namespace BelbeTia.Controls.WPF
                 {
                     direction = GridSplitterExDirection.None;
                 }
-            }
-            return direction;
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            object direction = BoolToGridSplitterExDirectionConverter.DoConvert(value, targetType, parameter, culture);
-
-            if(direction is bool)
-            {
-                direction = !((bool)direction);
             }
             return direction;
         }

@@ -1,0 +1,41 @@
+using System.Windows;
+using System.Windows.Interop;
+using BelbeTia.Core.Win32;
+using DManager = System.Drawing;
+
+namespace BelbeTia.Controls.WPF
+{
+    /// <summary>
+    /// Shapes of skinned windows.
+    /// </summary>
+    public static class SkinnedWindow
+    {
+        /// <summary>
+        /// Makes region, given in device pixels relative to the window's client area, the visible
+        /// shape of the window. Does nothing for a null window or one that has no handle yet.
+        /// </summary>
+        public static void SetWindowClientRegion(Window window, DManager.Region region)
+        {
+            if (window == null)
+                return;
+            System.IntPtr hwnd = new WindowInteropHelper(window).Handle;
+            PresentationSource source = PresentationSource.FromVisual(window);
+            if (hwnd == System.IntPtr.Zero || source == null)
+                return;
+
+            // A window region is relative to the window's top left corner, which lies above and
+            // left of the client area by the frame (Left and Top are unset before the window is placed).
+            Point client = window.PointToScreen(new Point(0, 0));
+            Point corner = client;
+            if (!double.IsNaN(window.Left) && !double.IsNaN(window.Top))
+                corner = new Point(ScaleUI.XToDevice(window.Left), ScaleUI.YToDevice(window.Top));
+            using (DManager.Region windowRegion = region.Clone())
+            using (DManager.Graphics g = DManager.Graphics.FromHwnd(hwnd))
+            {
+                windowRegion.Translate((int)System.Math.Round(client.X - corner.X), (int)System.Math.Round(client.Y - corner.Y));
+                // The system owns the region handle once it is set, so it is not freed here.
+                Win32Helper.SetWindowRgn(hwnd, windowRegion.GetHrgn(g), true);
+            }
+        }
+    }
+}
