@@ -35,8 +35,8 @@ namespace BelbeTia.DataModel
         /// <summary>
         /// Returns a new region of the image's shape, placed at the image's position relative to
         /// relativeTo (in device pixels), or at the origin when relativeTo is null or is not an
-        /// ancestor of the image. An image with no source or no size gives an empty region; the
-        /// result is never null.
+        /// ancestor of the image. An image with no source, no size or a source still downloading
+        /// gives an empty region; the result is never null.
         /// </summary>
         public DManager.Region GetRegion(Visual relativeTo)
         {
@@ -46,6 +46,11 @@ namespace BelbeTia.DataModel
             int width = (int)Math.Ceiling(ScaleUI.XToDevice(image.ActualWidth));
             int height = (int)Math.Ceiling(ScaleUI.YToDevice(image.ActualHeight));
             if (image.Source == null || width <= 0 || height <= 0)
+                return result;
+            // A source still downloading has no pixels yet; the image is measured again when it
+            // arrives, and its shape is taken then.
+            BitmapSource bitmapSource = image.Source as BitmapSource;
+            if (bitmapSource != null && bitmapSource.IsDownloading)
                 return result;
 
             if (region == null || regionSource != image.Source || regionWidth != width || regionHeight != height)
