@@ -24,10 +24,11 @@ namespace BelbeTia.Controls.WPF
                 return;
 
             // A window region is relative to the window's top left corner, which lies above and
-            // left of the client area by the frame (Left and Top are unset before the window is placed).
+            // left of the client area by the frame. Left and Top give that corner only for a
+            // placed window in its normal state (a maximized window keeps its restore position).
             Point client = window.PointToScreen(new Point(0, 0));
             Point corner = client;
-            if (!double.IsNaN(window.Left) && !double.IsNaN(window.Top))
+            if (window.WindowState == WindowState.Normal && !double.IsNaN(window.Left) && !double.IsNaN(window.Top))
                 corner = new Point(ScaleUI.XToDevice(window.Left), ScaleUI.YToDevice(window.Top));
             using (DManager.Region windowRegion = region.Clone())
             using (DManager.Graphics g = DManager.Graphics.FromHwnd(hwnd))
