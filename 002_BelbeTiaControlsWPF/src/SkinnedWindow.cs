@@ -34,8 +34,11 @@ namespace BelbeTia.Controls.WPF
             using (DManager.Graphics g = DManager.Graphics.FromHwnd(hwnd))
             {
                 windowRegion.Translate((int)System.Math.Round(client.X - corner.X), (int)System.Math.Round(client.Y - corner.Y));
-                // The system owns the region handle once it is set, so it is not freed here.
-                Win32Helper.SetWindowRgn(hwnd, windowRegion.GetHrgn(g), true);
+                // The window owns the region handle once it is set; it is freed here only if it
+                // could not be set.
+                System.IntPtr hrgn = windowRegion.GetHrgn(g);
+                if (Win32Helper.SetWindowRgn(hwnd, hrgn, true) == 0)
+                    windowRegion.ReleaseHrgn(hrgn);
             }
         }
     }
