@@ -16,6 +16,7 @@ namespace StandInServer
 		{
 			{ "files", FileHost.Start },
 			{ "metrics", MetricsHost.Start },
+			{ "remotesettings", RemoteSettingsHost.Start },
 			{ "usagecheck", UsageCheckHost.Start },
 		};
 

@@ -1,5 +1,7 @@
 using System;
+using System.Net;
 using System.Runtime.Remoting.Messaging;
+using System.Web;
 using System.Windows.Forms;
 using BelbeTia.Core.Configuration;
 
@@ -26,6 +28,18 @@ namespace BelbeTia.Core.Diagnostics
                                       int userID,
                                       string uniqueID)
         {
+            // One GET of the usage-check page, the five values as query parameters named after
+            // the arguments; the answer's content is not used.
+            string url = VERCHECK_URL +
+                "?productID=" + productID +
+                "&versionUniqueID=" + HttpUtility.UrlEncode(versionUniqueID) +
+                "&distributionID=" + distributionID +
+                "&userID=" + userID +
+                "&uniqueID=" + HttpUtility.UrlEncode(uniqueID);
+            using (WebClient client = new WebClient())
+            {
+                client.DownloadString(url);
+            }
         }
 
         /// <summary>
