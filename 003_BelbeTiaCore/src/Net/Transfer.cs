@@ -28,7 +28,7 @@ namespace BelbeTia.Core.Net
 
 		private readonly string url;
 		private readonly string file;
-		private TransferState state = TransferState.Pending;
+		private volatile TransferState state = TransferState.Pending;
 		private Exception error;
 		private TransferClient client;
 
