@@ -15,6 +15,9 @@ namespace StandInServer
 		public static readonly Dictionary<string, Action<int, string>> Hosts = new Dictionary<string, Action<int, string>>(StringComparer.OrdinalIgnoreCase)
 		{
 			{ "files", FileHost.Start },
+			{ "storage", StorageHost.Start },
+			{ "sakefiles", SakeFileHost.Start },
+			{ "subscription", SubscriptionHost.Start },
 			{ "metrics", MetricsHost.Start },
 			{ "usagecheck", UsageCheckHost.Start },
 		};

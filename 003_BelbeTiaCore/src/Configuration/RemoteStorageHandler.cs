@@ -253,6 +253,8 @@ namespace BelbeTia.Core.Configuration
 							uploadFields, 
 							out recordIDOutput
 						);
+						// Later flushes update this record rather than create more.
+						if (createOrUpdateResult == Sake.Result.sr_noerror) this.recordID = recordIDOutput;
 					}
 
 					if (createOrUpdateResult != Sake.Result.sr_noerror) {
