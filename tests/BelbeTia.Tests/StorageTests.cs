@@ -133,7 +133,8 @@ namespace BelbeTia.Tests
 				server.GetMyRecords(GameID, "ticket-a", "settings", new[] { "ConfigVersion", "ConfigFileID" }, out rows);
 			Assert.Equal(1, Assert.Single(rows)[0].intValue.value);
 			string download = Path.Combine(root, "download.gz");
-			new WebClient().DownloadFile("http://sake.storage.example/SakeFileServer/download.aspx?fileid=" + rows[0][1].intValue.value + "&gameid=" + GameID + "&pid=7", download);
+			using (WebClient client = new WebClient())
+				client.DownloadFile(files.BaseUrl + "SakeFileServer/download.aspx?fileid=" + rows[0][1].intValue.value + "&gameid=" + GameID + "&pid=7", download);
 			Compression.Decompress(download, download + ".xml", false);
 			Assert.Equal(File.ReadAllText(Path.Combine(root, "pc1", "Remote.settings.xml")), File.ReadAllText(download + ".xml"));
 
