@@ -4,23 +4,37 @@ namespace BelbeTia.Services {
 	/// <summary>
 	/// This carries a DataError plus an extra info string.
 	/// </summary>
+	public delegate void ServiceDataErrorEventHandler(object sender, ServiceDataErrorEventArgs e);
 	public class ServiceDataErrorEventArgs:EventArgs {
-		public ServiceDataErrorEventArgs(DataError de,string i){}
+		private DataError error;
+		private string info;
+		/// <summary>
+		/// The info is the name of the remote call that failed, or the address of the file that
+		/// could not be downloaded.
+		/// </summary>
+		public ServiceDataErrorEventArgs(DataError de,string i){
+			error = de;
+			info = i;
+		}
 		public DataError Error { 
 			get {
-				return DataError.RemoteCall;
+				return error;
 			} 
 		}
 		public string Info { 
 			get { 
-			return null; 
+			return info; 
 		} }
 	}
+	public delegate void ServiceDataStateEventHandler(object sender, ServiceDataStateEventArgs e);
 	public class ServiceDataStateEventArgs: EventArgs { 
-		public ServiceDataStateEventArgs(DataState ds){}
+		private DataState state;
+		public ServiceDataStateEventArgs(DataState ds){
+			state = ds;
+		}
 		public DataState State { 
 			get { 
-			return DataState.GetModify; 
+			return state; 
 		} 
 	} 
 	}

@@ -19,7 +19,7 @@ using BelbeTia.ServiceSystem;
 namespace BelbeTia.Services {
 	#region ServiceDataManager
 	public sealed partial class ServiceDataManager {
-		private System.Runtime.Remoting.Channels.IChannel remoteChannel;
+		private static System.Runtime.Remoting.Channels.IChannel remoteChannel;	// registered once per process: a second registration of the channel throws
 		private BelbeTia.ServiceSystem.IServiceData remoteServiceData;
 
 		private BelbeTia.ServiceSystem.IServiceData RemoteServiceData {

@@ -14,6 +14,8 @@ namespace StandInServer
 		/// <summary>The hosts this program can start, by the name given on its command line.</summary>
 		public static readonly Dictionary<string, Action<int, string>> Hosts = new Dictionary<string, Action<int, string>>(StringComparer.OrdinalIgnoreCase)
 		{
+			{ "servicedata", (port, folder) => ServiceDataHost.Start(port, folder) },
+			{ "servicefiles", (port, folder) => ServiceFilesHost.Start(port, folder) },
 		};
 
 		public static int Main(string[] args)
