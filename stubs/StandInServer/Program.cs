@@ -14,8 +14,10 @@ namespace StandInServer
 		/// <summary>The hosts this program can start, by the name given on its command line.</summary>
 		public static readonly Dictionary<string, Action<int, string>> Hosts = new Dictionary<string, Action<int, string>>(StringComparer.OrdinalIgnoreCase)
 		{
+			{ "files", FileHost.Start },
+			{ "metrics", MetricsHost.Start },
+			{ "usagecheck", UsageCheckHost.Start },
 			{ "servicedata", (port, folder) => ServiceDataHost.Start(port, folder) },
-			{ "servicefiles", (port, folder) => ServiceFilesHost.Start(port, folder) },
 		};
 
 		public static int Main(string[] args)

@@ -3,7 +3,7 @@
 // on a loopback port, at http://127.0.0.1:PORT/ServiceData.rem. The answers are computed from a
 // fixture folder: FOLDER/services.xml lists the services (children nested in their parents) with
 // their detect and full name/value pairs and their files; the files themselves are in
-// FOLDER/files/SERVICE PATH/FILESET/NAME (served by ServiceFilesHost), and their MD5 hashes are
+// FOLDER/files/SERVICE PATH/FILESET/NAME (served by FileHost on FOLDER), and their MD5 hashes are
 // computed from them at each call.
 //
 // <services>
