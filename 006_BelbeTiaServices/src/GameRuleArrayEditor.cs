@@ -17,18 +17,19 @@ namespace BelbeTia.Services
   {
     CollectionForm collectionForm = null;
 
-    public GameRuleArrayEditor( Type type ) : base( null )
+    public GameRuleArrayEditor( Type type ) : base( type )
     {
     }
 
     public override object EditValue( System.ComponentModel.ITypeDescriptorContext context, IServiceProvider provider, object value ) 
     {
-      return null;
+      return base.EditValue( context, provider, value );
     }
 
     protected override CollectionForm CreateCollectionForm()
     {
-      return null;
+      collectionForm = base.CreateCollectionForm();
+      return collectionForm;
     }
   }
 }

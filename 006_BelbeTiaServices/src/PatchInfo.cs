@@ -69,12 +69,14 @@ namespace BelbeTia.Services
         }
 
         /// <summary>
-        /// Needs Service and every string property to be non-null, so an instance from the
-        /// parameterless constructor must have them set first.
+        /// Null properties (as in an instance from the parameterless constructor) are left out.
         /// </summary>
         public override int GetHashCode()
         {
-            return (Service.GetHashCode() ^ Scope.GetHashCode() ^ Hash.GetHashCode() ^ NewVerID.GetHashCode() ^ NewUnique.GetHashCode() ^ NewVerName.GetHashCode() ^ FilePlanetID.GetHashCode() ^ DownloadURL.GetHashCode() ^ Lockout.GetHashCode());
+            int h = FilePlanetID.GetHashCode();
+            foreach (object o in new object[] { Service, Scope, Hash, NewVerID, NewUnique, NewVerName, DownloadURL, Lockout })
+                if (o != null) h ^= o.GetHashCode();
+            return h;
         }
         #endregion
 
