@@ -135,8 +135,6 @@ namespace BelbeTia.Tests
         }
     }
 
-    // Shares the process-wide remoting client channel of ServiceDataManager with ServiceDataTests.
-    [Collection("ServiceData")]
     public class ServicesTests : IClassFixture<ServicesFixture>
     {
         readonly ServicesFixture fx;

@@ -29,6 +29,7 @@ namespace BelbeTia.Core.Win32
 	public static class Win32Helper
 	{
 		private static readonly Dictionary<IntPtr, Graphics> deviceContexts = new Dictionary<IntPtr, Graphics>();
+		private static readonly Dictionary<IntPtr, PointF> resolutions = new Dictionary<IntPtr, PointF>();
 
 		public static bool IsIconic(IntPtr hWnd)
 		{
@@ -69,32 +70,28 @@ namespace BelbeTia.Core.Win32
 		public static IntPtr GetDC(IntPtr hWnd)
 		{
 			Graphics graphics = Graphics.FromHwnd(hWnd);
+			// The resolution is read first: a Graphics whose handle is out can't be asked anything.
+			PointF dpi = new PointF(graphics.DpiX, graphics.DpiY);
 			IntPtr hdc = graphics.GetHdc();
 			lock (deviceContexts)
 			{
 				deviceContexts[hdc] = graphics;
+				resolutions[hdc] = dpi;
 			}
 			return hdc;
 		}
 
 		public static int GetDeviceCaps(IntPtr hdc, DeviceCap index)
 		{
-			Graphics graphics;
+			PointF dpi;
 			lock (deviceContexts)
 			{
-				if (!deviceContexts.TryGetValue(hdc, out graphics))
+				if (!resolutions.TryGetValue(hdc, out dpi))
 				{
 					return 0;
 				}
 			}
-			switch (index)
-			{
-				case DeviceCap.LOGPIXELSX:
-					return (int)graphics.DpiX;
-				case DeviceCap.LOGPIXELSY:
-					return (int)graphics.DpiY;
-			}
-			return 0;
+			return (int)(index == DeviceCap.LOGPIXELSX ? dpi.X : dpi.Y);
 		}
 
 		public static int ReleaseDC(IntPtr hWnd, IntPtr hdc)
@@ -107,6 +104,7 @@ namespace BelbeTia.Core.Win32
 					return 0;
 				}
 				deviceContexts.Remove(hdc);
+				resolutions.Remove(hdc);
 			}
 			graphics.ReleaseHdc(hdc);
 			graphics.Dispose();
