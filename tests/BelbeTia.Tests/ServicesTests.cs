@@ -326,7 +326,7 @@ namespace BelbeTia.Tests
         }
 
         [Fact]
-        public void AGameRuleTreeIsWrittenAsXmlAndReadBack()
+        public void AGameRuleTreeIsWrittenAsXmlAndReadBackAndKeptByItsEditor()
         {
             var rule = new GameRule("maps", GameRule.ControlType.Listbox, GameRule.RuleOrigin.GameSpecific, "=");
             rule.Children = new[] { new GameRule("ctf", GameRule.ControlType.Checkbox, GameRule.RuleOrigin.Common, "!=") { Value = "1" } };
@@ -341,6 +341,8 @@ namespace BelbeTia.Tests
             Assert.Equal("!=", child.Compare);
             Assert.True(GameRule.StringToBool(child.Value));
             Assert.Empty(child.Children);
+            // without a property grid's editor service the editor gives the value back untouched
+            Assert.Same(back.Children, new GameRuleArrayEditor(typeof(GameRule[])).EditValue(null, null, back.Children));
         }
     }
 }
