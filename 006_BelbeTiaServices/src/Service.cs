@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.IO;
 using BelbeTia.Core;
 using BelbeTia.Core.Diagnostics;
 using BelbeTia.ServiceSystem;
