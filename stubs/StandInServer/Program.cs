@@ -20,6 +20,7 @@ namespace StandInServer
 			{ "subscription", SubscriptionHost.Start },
 			{ "metrics", MetricsHost.Start },
 			{ "usagecheck", UsageCheckHost.Start },
+			{ "servicedata", (port, folder) => ServiceDataHost.Start(port, folder) },
 		};
 
 		public static int Main(string[] args)
