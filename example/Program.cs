@@ -1,0 +1,139 @@
+// The README's start: sets the parts going against the stand-ins in stubs/ and prints what they
+// computed. Usage: mono Example.exe [folder to scan] [--forms]
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using BelbeTia.Controls;
+using BelbeTia.Core;
+using BelbeTia.Core.Configuration;
+using BelbeTia.GOA;
+using BelbeTia.Presence;
+using BelbeTia.Services;
+using StandInServer;
+
+namespace Example
+{
+	class ExampleOptions : OptionsBase
+	{
+		public static readonly Setting NickSetting = new Setting("Example.Nick", "nobody");
+		public override string Key { get { return "Example"; } }
+		public override string Path { get { return "Example"; } }
+		public override string ProfileID { get { return "1"; } }
+		public string Nick { get { return (string)GetSetting(NickSetting); } set { SetSetting(NickSetting, value); } }
+	}
+
+	static class Program
+	{
+		static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		static int Main(string[] args)
+		{
+			string here = Path.GetDirectoryName(typeof(Program).Assembly.Location);
+			string games = Path.GetFullPath(args.Length > 0 && !args[0].StartsWith("--") ? args[0] : Path.Combine(here, "sample/games"));
+			string work = Path.Combine(Path.GetTempPath(), "belbetia-example-" + Guid.NewGuid().ToString("N"));
+			Information.DataRoot = Path.Combine(work, "data");
+
+			// The stand-in server: service data over .NET Remoting and its files over HTTP, from a
+			// copy of the sample server folder that points the services at the folder to scan.
+			string server = Path.Combine(work, "server");
+			foreach (string file in Directory.GetFiles(Path.Combine(here, "sample/server"), "*", SearchOption.AllDirectories))
+			{
+				string target = server + file.Substring(Path.Combine(here, "sample/server").Length);
+				Directory.CreateDirectory(Path.GetDirectoryName(target));
+				File.WriteAllText(target, File.ReadAllText(file).Replace("%GAMES%", games.Replace('\\', '/')));
+			}
+			int dataPort = FreePort();
+			ServiceDataHost.Start(dataPort, server);
+			int filesPort = new FileHost(server).Start(0);
+
+			// Service data in sync, the services built from it, and a quick scan of the folder.
+			ServiceDataManager data = new ServiceDataManager();
+			Directory.CreateDirectory(Path.Combine(work, "local"));
+			data.Init(1, Path.Combine(work, "local"), "http://127.0.0.1:" + filesPort + "/files",
+				"http://127.0.0.1:" + dataPort + "/" + ServiceDataHost.ObjectUri, 1, 0, new int[0]);
+			ServiceManager services = new ServiceManager(data);
+			Sync(data);
+			Console.WriteLine("Known services: " + string.Join(", ", services.Services.Cast<Service>().Select(s => s.Scope)));
+
+			ServiceDetector detector = new ServiceDetector();
+			detector.Init(services.Services);
+			detector.QuickScan();
+			detector.RegisterResults();
+			Sync(data);
+			Console.WriteLine("Quick scan of " + games + ":");
+			foreach (Service s in services.Services)
+				Console.WriteLine("  " + s.Scope + (s.Installed ? " found at " + s.FullFilePath : " not installed"));
+
+			// A rule and its value, translated for a found service.
+			Service game1 = services.GetFromScope("game1");
+			if (game1 != null && game1.Installed)
+			{
+				RuleTranslator rules = new RuleTranslator(game1);
+				Console.WriteLine("Rule fl=20 of game1: " + rules.RuleTitle(RuleTranslator.QueryContext, "fl") + " = " + rules.RuleValueTitle(RuleTranslator.QueryContext, "fl", "20"));
+			}
+
+			// An option stored and read back through Settings.
+			ExampleOptions options = new ExampleOptions();
+			options.Nick = "Example" + DateTime.Now.Second;
+			Settings.Write();
+			Console.WriteLine("Option Example.Nick stored and read back: " + new ExampleOptions().Nick);
+
+			// Presence against the presence stand-in.
+			Connection conn = new Connection();
+			conn.Connect("example", "example@presence.test");
+			foreach (Operation op in new Operation[] {
+				new OperationIsValidEmail(conn, "newcomer@presence.test"), new OperationIsValidEmail(conn, "example@presence.test"),
+				new OperationRegisterUniqueNick(conn, "ExampleNick"), new OperationRegisterUniqueNick(conn, "ExampleNick") })
+			{
+				op.Execute();
+				conn.Think();
+				Console.WriteLine("Presence: " + op.State + ": " + op.Message);
+			}
+
+			if (args.Contains("--forms"))
+				ShowForms();
+
+			Console.WriteLine("Done.");
+			return 0;
+		}
+
+		static void Sync(ServiceDataManager data)
+		{
+			data.StartUpdate();
+			DateTime until = DateTime.Now.AddSeconds(30);
+			while (data.State != DataState.Idle && DateTime.Now < until)
+			{
+				data.Think();
+				Thread.Sleep(5);
+			}
+		}
+
+		// The crash dialog and a form with a scroll panel, each shown for two seconds.
+		static void ShowForms()
+		{
+			CrashNotifyForm crash = new CrashNotifyForm("The example stopped on purpose.", "Extra information", "Stack dump");
+			Form panelForm = new Form { Text = "VScrollPanel", Height = 300 };
+			VScrollPanel panel = new VScrollPanel { Dock = DockStyle.Right, Width = 20, Maximum = 100, LargeChange = 10 };
+			panelForm.Controls.Add(panel);
+			foreach (Form form in new[] { crash, panelForm })
+			{
+				System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 2000 };
+				close.Tick += delegate { close.Stop(); form.Close(); };
+				close.Start();
+				Application.Run(form);
+				Console.WriteLine("Shown: " + form.Text + " (" + form.Width + "x" + form.Height + ")");
+			}
+		}
+	}
+}
