@@ -1,10 +1,10 @@
 using System;
 
 namespace BelbeTia.Services {
+	public delegate void ServiceDataErrorEventHandler(object sender, ServiceDataErrorEventArgs e);
 	/// <summary>
 	/// This carries a DataError plus an extra info string.
 	/// </summary>
-	public delegate void ServiceDataErrorEventHandler(object sender, ServiceDataErrorEventArgs e);
 	public class ServiceDataErrorEventArgs:EventArgs {
 		private DataError error;
 		private string info;

@@ -872,7 +872,7 @@ namespace BelbeTia.Services
 				// recursion.
 				this.reportProgress(this.progressCurrent, di.FullName);
 
-				foreach(FileInfo fi in di.GetFiles())
+				foreach(System.IO.FileInfo fi in di.GetFiles())
 				{
 					ArrayList svcs = (ArrayList)svcFiles[fi.Name.ToLower()];
 					if (svcs != null)
