@@ -132,7 +132,8 @@ namespace BelbeTia.Tests
             var m = Synced();
             File.WriteAllText(LocalFile, "damaged");
 
-            ThinkUntil(m, () => File.Exists(LocalFile) && File.ReadAllText(LocalFile) != "damaged" && m.State == DataState.Idle);
+            // read the file only while no download is writing it
+            ThinkUntil(m, () => m.State == DataState.Idle && File.Exists(LocalFile) && File.ReadAllText(LocalFile) != "damaged");
             Assert.Equal(FixtureFile, File.ReadAllText(LocalFile));
             Assert.Equal(FileState.HaveAll, m.GetServiceState(1).FileState);
         }
