@@ -15,9 +15,13 @@ namespace StandInServer
 		public static readonly Dictionary<string, Action<int, string>> Hosts = new Dictionary<string, Action<int, string>>(StringComparer.OrdinalIgnoreCase)
 		{
 			{ "files", FileHost.Start },
+			{ "storage", StorageHost.Start },
+			{ "sakefiles", SakeFileHost.Start },
+			{ "subscription", SubscriptionHost.Start },
 			{ "metrics", MetricsHost.Start },
 			{ "remotesettings", RemoteSettingsHost.Start },
 			{ "usagecheck", UsageCheckHost.Start },
+			{ "servicedata", (port, folder) => ServiceDataHost.Start(port, folder) },
 		};
 
 		public static int Main(string[] args)
