@@ -16,6 +16,8 @@ namespace BelbeTia.Tests
 {
     // The engine stand-in (stubs/vengine) answers each server from its line in
     // <disk root>/game.servers: ip:port, ping (- = no answer), key=value...
+    // Pausing traces through Log, which writes under the process-wide Information.DataRoot.
+    [Collection("Information.DataRoot")]
     public class RedialListTests : IDisposable
     {
         const string Servers =
@@ -32,8 +34,8 @@ namespace BelbeTia.Tests
 
         public RedialListTests()
         {
-            Information.DataRoot = Path.Combine(Path.GetTempPath(), "BelbeTia.Tests");
             Directory.CreateDirectory(root);
+            Information.DataRoot = root;
             File.WriteAllText(Path.Combine(root, "game.servers"), Servers);
             engine.SetDiskRoot(root);
             engine.InitNewList(4);
