@@ -12,7 +12,9 @@ using BelbeTia.Core;
 using BelbeTia.Core.Configuration;
 using BelbeTia.GOA;
 using BelbeTia.Presence;
+using BelbeTia.Servers;
 using BelbeTia.Services;
+using BelbeTia.VEngineNet;
 using StandInServer;
 
 namespace Example
@@ -101,6 +103,41 @@ namespace Example
 				Console.WriteLine("Presence: " + op.State + ": " + op.Message);
 			}
 
+			// A batch update on the engine stand-in, its display sorted by players, then one server
+			// redialled by the redial list (about eleven one-second ticks of Think).
+			string engineRoot = Path.Combine(work, "engine");
+			Directory.CreateDirectory(engineRoot);
+			File.WriteAllText(Path.Combine(engineRoot, "example.servers"),
+				"127.0.0.1:27001\t40\thostname=Alpha\tnumplayers=3\n127.0.0.2:27002\t120\thostname=Bravo\tnumplayers=8\n" +
+				"127.0.0.3:27003\t-\thostname=Dead\n127.0.0.4:27004\t15\thostname=Delta\tnumplayers=5\n");
+			VEngineInterop engine = new VEngineInterop();
+			engine.SetDiskRoot(engineRoot);
+			engine.InitNewList(8);
+			GM3ListSource source = new GM3ListSource();
+			source.Init("example", ServerType.Internet, "client", "key", 1, null, false);
+			engine.AddListSource(source);
+			ServerManager serverManager = new ServerManager(engine);
+			engine.SetSortParameters(false, new[] { "numplayers" }, new[] { false }, 1);
+			engine.StartBatchUpdate(BatchUpdateSteps.SourceUpdate | BatchUpdateSteps.Ping | BatchUpdateSteps.FullData, 0);
+			WaitFor(() => engine.GetDisplayCount() == 4 && Enumerable.Range(0, 4).All(i => engine.HasFullData(i) || engine.GetPing(i) == (ushort)PingValues.NotResponding));
+			engine.ResortDisplay();
+			Console.WriteLine("Server list, most players first:");
+			for (int d = 0; d < engine.GetDisplayCount(); d++)
+			{
+				int i = engine.GetServerIndexForDisplay(d);
+				Console.WriteLine("  server " + i + ": " + engine.GetIntValue(i, "numplayers") + " players, ping " + engine.GetPing(i));
+			}
+
+			File.WriteAllText(Path.Combine(engineRoot, "example.servers"), "127.0.0.4:27004\t22\thostname=Delta\tnumplayers=6\n");
+			RedialList redial = new RedialList(serverManager);
+			ServerData delta = new ServerData("127.0.0.4:27004");
+			bool redialled = false;
+			redial.ServerDataChanged += delegate { redialled = true; };
+			redial.Add(delta);
+			WaitFor(() => { redial.Think(); return redialled; });
+			Console.WriteLine("Redialled " + delta.JoinIPAndPort + ": ping " + delta.Ping + ", state " + delta.State);
+			engine.Dispose();
+
 			if (args.Contains("--forms"))
 				ShowForms();
 
@@ -117,6 +154,13 @@ namespace Example
 				data.Think();
 				Thread.Sleep(5);
 			}
+		}
+
+		static void WaitFor(Func<bool> condition)
+		{
+			DateTime until = DateTime.Now.AddSeconds(30);
+			while (!condition() && DateTime.Now < until)
+				Thread.Sleep(20);
 		}
 
 		// The crash dialog and a form with a scroll panel, each shown for two seconds.
