@@ -352,7 +352,7 @@ namespace BelbeTia.Services
 
 		/// <summary>
 		/// Returns the index of the path in the service's list. A path seen before, compared after
-		/// lowercasing and fixing, returns its old index without raising the event again.
+		/// fixing and without case, returns its old index without raising the event again.
 		/// </summary>
 		public int AddFoundServicePath(			
 			Service svc,
@@ -374,16 +374,17 @@ namespace BelbeTia.Services
 			// Fix up file path.
 			if (fullPath != null)
 			{
-				// Lowercasing first makes the duplicate check case-insensitive.
-				fullPath = fullPath.ToLower();
                 fullPath = Util.FixPath(fullPath);
                                
 			}
 
-			// Check for pre-existence.
-			if (ds.Paths.Contains(fullPath))
+			// Check for pre-existence; the path keeps its case, so compare without case.
+			for (index = 0; index < ds.Paths.Count; index++)
 			{
-				return ds.Paths.IndexOf(fullPath);
+				if (string.Compare(ds.Paths[index], fullPath, true) == 0)
+				{
+					return index;
+				}
 			}
 
 			// Add path.

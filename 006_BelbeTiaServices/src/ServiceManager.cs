@@ -37,8 +37,9 @@ namespace BelbeTia.Services
 		public ServiceDataManager DataManager { get { return dataManager; } }
 
 		/// <summary>
-		/// Every service the data manager knows, parents before their children; this is the list
-		/// to hand to ServiceDetector.Init.
+		/// The top-level services the data manager knows (games and filters); this is the list to
+		/// hand to ServiceDetector.Init. Their mods and maps are their Children, which the mod
+		/// detector finds when the game is scanned.
 		/// </summary>
 		public ServiceCollection Services { get { return services; } }
 
@@ -132,7 +133,10 @@ namespace BelbeTia.Services
 			}
 			svc.ID = id;
 			servicesByID[id] = svc;
-			services.Add(svc);
+			if (parent == null)
+			{
+				services.Add(svc);
+			}
 
 			ServiceState state = dataManager.GetServiceState(id);
 			if (foundOnDisk && svc.Installed)

@@ -17,7 +17,7 @@ namespace BelbeTia.Tests
     /// <summary>
     /// A game folder tree, a registry value and a stand-in service-data server whose services
     /// point at them; the services come to a ServiceManager through a synced ServiceDataManager.
-    /// Paths are lower-case: ServiceDetector keeps found paths lower-cased.
+    /// Folders have capitals: ServiceDetector keeps the case of the paths it finds.
     /// </summary>
     public sealed class ServicesFixture : IDisposable
     {
@@ -41,18 +41,18 @@ namespace BelbeTia.Tests
 
         public ServicesFixture()
         {
-            foreach (string f in new[] { "games/game1/game.exe", "games/game1/data.pak", "games/game2/game.exe", "games/game2/demo.txt",
-                "games/game3/game3.exe", "games/game1/mods/ModA/init.con", "games/game1/mods/ModA/Archives/bf1942/levels/Wake.rfa",
-                "games/game1/mods/ModB/readme.txt", "apps/found/deep.exe", "apps/skip/hidden.exe" })
+            foreach (string f in new[] { "Games/Game1/game.exe", "Games/Game1/data.pak", "Games/game2/game.exe", "Games/game2/demo.txt",
+                "Games/game3/game3.exe", "Games/Game1/Mods/ModA/init.con", "Games/Game1/Mods/ModA/Archives/bf1942/levels/Wake.rfa",
+                "Games/Game1/Mods/ModB/readme.txt", "Apps/Found/deep.exe", "Apps/Skip/hidden.exe" })
                 Write(f, "");
             using (RegistryKey k = Registry.CurrentUser.CreateSubKey(RegKey))
-                k.SetValue("InstallPath", Root + "/games/old/game3.exe");
+                k.SetValue("InstallPath", Root + "/Games/old/game3.exe");
 
-            string games = Root + "/games/";
+            string games = Root + "/Games/";
             Write("server/services.xml", "<services>" +
                 Service(1, 8, "_comrade", "<files fileset='1'><file name='RuleMap.xml'/></files>") +
-                Service(2, 1, "game1", Detect("installdir", games + "game1/") + Detect("findexename", "game.exe") + Detect("musthave", "data.pak") +
-                    Detect("moddetectmethod", "file") + Detect("moddetectdata", "mods") + "<full name='fullname' value='Game One'/>" +
+                Service(2, 1, "game1", Detect("installdir", games + "Game1/") + Detect("findexename", "game.exe") + Detect("musthave", "data.pak") +
+                    Detect("moddetectmethod", "file") + Detect("moddetectdata", "Mods") + "<full name='fullname' value='Game One'/>" +
                     "<files fileset='7'><file name='RuleMap.xml'/><file name='gametype.cfg'/><file name='service_tab.png'/></files>" +
                     Service(7, 2, "moda", Detect("commonname", "Mod A"))) +
                 Service(3, 1, "game2", Detect("installdir", games + "game2/") + Detect("findexename", "game.exe") + Detect("mustnothave", "demo.txt")) +
@@ -144,7 +144,7 @@ namespace BelbeTia.Tests
             this.fx = fx;
         }
 
-        string Found(string file) => BelbeTia.Core.Util.FixPath((fx.Root + "/" + file).ToLower());
+        string Found(string file) => BelbeTia.Core.Util.FixPath(fx.Root + "/" + file);
 
         [Fact]
         public void ServiceManagerBuildsTheServicesFromTheSyncedData()
@@ -174,9 +174,9 @@ namespace BelbeTia.Tests
             detector.Init(fx.Manager.Services);
             detector.QuickScan();
 
-            Assert.Equal(Found("games/game1/game.exe"), detector.GetInstallPath("game1"));   // install folder and MustHave
+            Assert.Equal(Found("Games/Game1/game.exe"), detector.GetInstallPath("game1"));   // install folder and MustHave
             Assert.False(detector.IsInstalled("game2"));                                       // MustNotHave
-            Assert.Equal(Found("games/game3/game3.exe"), detector.GetInstallPath("game3"));   // registry, ::regex::replacement::
+            Assert.Equal(Found("Games/game3/game3.exe"), detector.GetInstallPath("game3"));   // registry, ::regex::replacement::
             Assert.True(detector.IsInstalled("game4"));                                        // AlwaysInstalled
             Assert.Null(detector.GetInstallPath("game4"));
             Assert.False(detector.IsInstalled("game5"));                                       // only a deep scan finds it
@@ -184,7 +184,7 @@ namespace BelbeTia.Tests
 
             detector.RegisterResults();
             Assert.True(fx["game3"].Installed);
-            Assert.Equal(Found("games/game3/game3.exe"), fx["game3"].FullFilePath);
+            Assert.Equal(Found("Games/game3/game3.exe"), fx["game3"].FullFilePath);
             Assert.False(fx["game2"].Installed);
             Assert.True(fx["game4"].Installed);
         }
@@ -192,7 +192,7 @@ namespace BelbeTia.Tests
         [Fact]
         public void QuickScanRefusesAnExecutableWithoutItsMustHaveFile()
         {
-            File.Delete(Path.Combine(fx.Root, "games/game1/data.pak"));
+            File.Delete(Path.Combine(fx.Root, "Games/Game1/data.pak"));
             try
             {
                 var detector = new ServiceDetector();
@@ -203,7 +203,7 @@ namespace BelbeTia.Tests
             }
             finally
             {
-                fx.Write("games/game1/data.pak", "");
+                fx.Write("Games/Game1/data.pak", "");
             }
         }
 
@@ -213,13 +213,13 @@ namespace BelbeTia.Tests
             var detector = new ServiceDetector();
             var progress = new List<float>();
             detector.ProgressEvent += (s, e) => progress.Add(e.Percent);
-            detector.StartDirectories = new[] { fx.Root + "/apps" };
+            detector.StartDirectories = new[] { fx.Root + "/Apps" };
             detector.PriorityDirectories = new string[0];
-            detector.OmitDirectories = new[] { fx.Root + "/apps/skip" };
+            detector.OmitDirectories = new[] { fx.Root + "/Apps/Skip" };
             detector.Init(fx.Manager.Services);
             detector.DeepScan();
 
-            Assert.Equal(Found("apps/found/deep.exe"), detector.GetInstallPath("game5"));
+            Assert.Equal(Found("Apps/Found/deep.exe"), detector.GetInstallPath("game5"));
             Assert.False(detector.IsInstalled("game6"));
             Assert.Equal(100f, progress.Last());
         }
@@ -228,7 +228,7 @@ namespace BelbeTia.Tests
         public void ModDetectionAddsAModForEachInitConFolderAndAMapForEachLevel()
         {
             Service game1 = fx["game1"];
-            game1.FullFilePath = fx.Root + "/games/game1/game.exe";
+            game1.FullFilePath = fx.Root + "/Games/Game1/game.exe";
             game1.Installed = true;
             var detector = new ServiceDetector();
             detector.Init(fx.Manager.Services);
@@ -243,7 +243,14 @@ namespace BelbeTia.Tests
             MapService wake = Assert.IsType<MapService>(fx["game1:moda:wake"]);
             Assert.True(wake.Installed);
             Assert.Equal("Wake.rfa", Path.GetFileName(wake.FullFilePath.Replace('\\', '/')));
-            Assert.Equal(fx.Root + "/games/game1/mods", Path.GetDirectoryName(moda.FullFilePath));
+            Assert.Equal(fx.Root + "/Games/Game1/Mods", Path.GetDirectoryName(moda.FullFilePath));
+
+            // a full rescan keeps the game's path as it is on disk and its mod installed
+            detector.Init(fx.Manager.Services);
+            detector.QuickScan();
+            detector.RegisterResults();
+            Assert.True(File.Exists(game1.FullFilePath));
+            Assert.True(moda.Installed);
         }
 
         [Fact]
@@ -294,7 +301,7 @@ namespace BelbeTia.Tests
         public void PathPatternBuildsTheModMapTreeAndPrunesTentativeNodes()
         {
             var pp = new PathPattern();
-            pp.Init(fx.Root + "/games/game1/mods",
+            pp.Init(fx.Root + "/Games/Game1/Mods",
                 @"[/\\](?<mod>[^/\\]+)[/\\]init\.con$|[/\\](?<tmod>[^/\\]+)[/\\]readme\.txt$|[/\\](?<mod>[^/\\]+)[/\\].*[/\\](?<map>[^/\\]+)\.rfa$");
             pp.Find();
 
