@@ -77,13 +77,18 @@ namespace BelbeTia.Core
 
 		private static void Default_RemoteSettingChanged(object sender, RemoteSettingChangedEventArgs e)
 		{
-			// A key such as "Information.Foo" assigns e.Value to Dynamic.Foo. Keys with no
-			// matching property are ignored.
+			// A key such as "Information.Foo" assigns e.Value to Dynamic.Foo; a removed key (null
+			// value) brings Dynamic.Foo back to its default. Keys with no matching property are
+			// ignored.
 			if (e.Key.StartsWith("Information."))
 			{
 				string name = e.Key.Replace("Information.", "");
 				PropertyInfo property = Dynamic.GetType().GetProperty(name);
-				if (property != null)
+				if (property != null && e.Value == null)
+				{
+					Dynamic.ClearValue((System.Windows.DependencyProperty)Dynamic.GetType().GetField(name + "Property").GetValue(null));
+				}
+				else if (property != null)
 				{
 					property.SetValue(Dynamic, e.Value, null);
 				}

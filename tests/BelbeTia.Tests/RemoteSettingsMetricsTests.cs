@@ -36,6 +36,8 @@ namespace BelbeTia.Tests
 
 		public string Dynamic(string name) => (string)typeof(DynamicInformation).GetProperty(name).GetValue(Information.Dynamic, null);
 
+		public string DynamicDefault(string name) => (string)((System.Windows.DependencyProperty)typeof(DynamicInformation).GetField(name + "Property").GetValue(null)).DefaultMetadata.DefaultValue;
+
 		public void TrackPage(string page, params string[] metrics) => Metrics.TrackPage(page, metrics);
 	}
 
@@ -81,11 +83,10 @@ namespace BelbeTia.Tests
 		[Fact]
 		public void AChangedDocumentRaisesTheEventAndReachesInformationDynamic()
 		{
+			// Dynamic is read only once the change event of that refresh has come: the timer thread writes it.
 			settings.Document = "# links\nInformation.ComradeSupport = http://127.0.0.1/support-a\nOther.Key=1\n";
 			RemoteSettingsProbe probe = StartProbe();
-			WaitFor(() => probe.Dynamic("ComradeSupport") == "http://127.0.0.1/support-a");
-			int fetched = settings.Fetches;
-			WaitFor(() => settings.Fetches > fetched + 1);
+			WaitFor(() => settings.Fetches > 2);
 			int seen = probe.Changes().Length;
 
 			settings.Document = "Information.ComradeSupport=http://127.0.0.1/support-b\nOther.Key=1\n";
@@ -93,6 +94,11 @@ namespace BelbeTia.Tests
 			Assert.Equal("http://127.0.0.1/support-b", probe.Dynamic("ComradeSupport"));
 			// An unchanged key is not raised again.
 			Assert.Equal(new[] { "Information.ComradeSupport=http://127.0.0.1/support-b" }, probe.Changes().Skip(seen));
+
+			// A removed key brings the property back to its default, and the program goes on.
+			settings.Document = "Other.Key=1\n";
+			WaitFor(() => probe.Changes().Contains("Information.ComradeSupport="));
+			Assert.Equal(probe.DynamicDefault("ComradeSupport"), probe.Dynamic("ComradeSupport"));
 		}
 
 		[Fact]
