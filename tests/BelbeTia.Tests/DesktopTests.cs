@@ -131,6 +131,15 @@ namespace BelbeTia.Tests
                 }
                 Assert.Equal("cmd", received);
             }
+
+            // A program whose first instance is disposed right after it starts keeps running (the
+            // listener may be going into its wait or already waiting: tried several times).
+            int exitCode;
+            string output = ChildProgram.Run(dir, "class P { static void Main() { for (int i = 0; i < 20; i++) " +
+                "using (var early = new BelbeTia.Core.SingleProgramInstance()) early.SetFirstInstance(\"" + id + "\" + i); " +
+                "System.Threading.Thread.Sleep(500); System.Console.Write(\"running\"); } }", "", out exitCode);
+            Assert.Equal("running", output);
+            Assert.Equal(0, exitCode);
         }
 
         [Fact]

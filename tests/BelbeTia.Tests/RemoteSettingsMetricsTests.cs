@@ -1,7 +1,5 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,7 +7,6 @@ using System.Threading;
 using BelbeTia.Core;
 using BelbeTia.Core.Configuration;
 using BelbeTia.Core.Diagnostics;
-using Microsoft.CSharp;
 using StandInServer;
 using Xunit;
 
@@ -161,24 +158,13 @@ namespace BelbeTia.Tests
 		public void CommandLineOptionParameterReadsTheValueAfterColonOrEquals()
 		{
 			// A small program started with a command line of its own prints what Information finds.
-			string core = typeof(Information).Assembly.Location;
-			File.Copy(core, Path.Combine(dir, Path.GetFileName(core)));
-			var parameters = new CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(dir, "args.exe") };
-			parameters.ReferencedAssemblies.AddRange(new[] { "System.dll", core });
-			CompilerResults built = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
+			int exitCode;
+			string output = ChildProgram.Run(dir,
 				"class P { static void Main() { foreach (string o in new[] { \"/profile\", \"-server\", \"/log\", \"/none\" }) " +
-				"System.Console.WriteLine(o + \"=[\" + BelbeTia.Core.Information.CommandLineOptionParameter(o) + \"]\"); } }");
-			Assert.Empty(built.Errors);
-
-			var start = new ProcessStartInfo("mono", "\"" + parameters.OutputAssembly + "\" /profile:abc -server=lobby:7777 /log: /profile:second")
-			{ UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
-			using (Process p = Process.Start(start))
-			{
-				string output = p.StandardOutput.ReadToEnd();
-				p.WaitForExit();
-				Assert.Equal(new[] { "/profile=[abc]", "-server=[lobby:7777]", "/log=[]", "/none=[]" },
-					output.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
-			}
+				"System.Console.WriteLine(o + \"=[\" + BelbeTia.Core.Information.CommandLineOptionParameter(o) + \"]\"); } }",
+				"/profile:abc -server=lobby:7777 /log: /profile:second", out exitCode);
+			Assert.Equal(new[] { "/profile=[abc]", "-server=[lobby:7777]", "/log=[]", "/none=[]" },
+				output.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
 		}
 
 		[Fact]

@@ -24,6 +24,7 @@ namespace BelbeTia.Core.Win32
 
 		private string windowName;
 		private NamedPipeServerStream pipe;
+		private volatile bool closed;
 
 		public event DataReceivedEventHandler DataReceived;
 
@@ -77,9 +78,14 @@ namespace BelbeTia.Core.Win32
 			NamedPipeServerStream server = (NamedPipeServerStream)state;
 			try
 			{
-				while (true)
+				while (!closed)
 				{
 					server.WaitForConnection();
+					if (closed)
+					{
+						// Woken by Dispose: the window was closed.
+						break;
+					}
 					try
 					{
 						string data = new BinaryReader(server).ReadString();
@@ -97,22 +103,38 @@ namespace BelbeTia.Core.Win32
 					server.Disconnect();
 				}
 			}
-			catch (ObjectDisposedException)
-			{
-				// The window was closed.
-			}
 			catch (IOException)
 			{
-				// The window was closed.
+				// The pipe broke.
+			}
+			finally
+			{
+				server.Dispose();
 			}
 		}
 
+		/// <summary>
+		/// Marks the window closed and wakes its listener with a connection of its own; the
+		/// listener closes the pipe (disposing it under a waiting listener ends the process
+		/// under Mono).
+		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && pipe != null)
 			{
-				pipe.Dispose();
+				closed = true;
 				pipe = null;
+				using (NamedPipeClientStream wake = new NamedPipeClientStream(".", windowName, PipeDirection.InOut))
+				{
+					try
+					{
+						wake.Connect(SendTimeout);
+					}
+					catch (TimeoutException)
+					{
+						// The listener is busy; it sees the window closed when it is done.
+					}
+				}
 			}
 			base.Dispose(disposing);
 		}
