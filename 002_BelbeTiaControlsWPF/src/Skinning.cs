@@ -259,7 +259,7 @@ namespace BelbeTia.Controls.WPF
                 {
                     img = new BitmapImage();
                     img.BeginInit();
-                    img.UriSource = new Uri(path);
+                    img.UriSource = new Uri(Path.GetFullPath(path));
                     img.EndInit();
                 }
                 catch { }

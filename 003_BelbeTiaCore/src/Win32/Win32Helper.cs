@@ -111,13 +111,16 @@ namespace BelbeTia.Core.Win32
 			return 1;
 		}
 
-		/// <summary>Sets the window's region (IntPtr.Zero removes it); nonzero when the window was found.</summary>
+		/// <summary>
+		/// Sets the window's region (IntPtr.Zero removes it); nonzero when the window was found. A window
+		/// that is not a Windows Forms control (a WPF window) goes to the system's SetWindowRgn.
+		/// </summary>
 		public static int SetWindowRgn(IntPtr hWnd, IntPtr hRgn, bool redraw)
 		{
 			Control control = Control.FromHandle(hWnd);
 			if (control == null)
 			{
-				return 0;
+				return NativeSetWindowRgn(hWnd, hRgn, redraw);
 			}
 			control.Region = hRgn == IntPtr.Zero ? null : Region.FromHrgn(hRgn);
 			if (redraw)
@@ -126,6 +129,9 @@ namespace BelbeTia.Core.Win32
 			}
 			return 1;
 		}
+
+		[System.Runtime.InteropServices.DllImport("user32", EntryPoint = "SetWindowRgn")]
+		private static extern int NativeSetWindowRgn(IntPtr hWnd, IntPtr hRgn, bool bRedraw);
 
 		/// <summary>The "key=value" lines of a section of an INI file; false when the file or section is missing.</summary>
 		public static bool GetPrivateProfileSection(string section, string file, out string[] lines)
