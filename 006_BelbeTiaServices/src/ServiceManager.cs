@@ -94,7 +94,7 @@ namespace BelbeTia.Services
 		{
 			foreach (Service svc in services)
 			{
-				if (svc.Parent == null && string.Compare(svc.UniqueName, name, true) == 0)
+				if (string.Compare(svc.UniqueName, name, true) == 0)
 				{
 					return svc;
 				}
