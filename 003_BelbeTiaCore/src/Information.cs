@@ -84,13 +84,16 @@ namespace BelbeTia.Core
 			{
 				string name = e.Key.Replace("Information.", "");
 				PropertyInfo property = Dynamic.GetType().GetProperty(name);
-				if (property != null && e.Value == null)
+				if (property != null)
 				{
-					Dynamic.ClearValue((System.Windows.DependencyProperty)Dynamic.GetType().GetField(name + "Property").GetValue(null));
-				}
-				else if (property != null)
-				{
-					property.SetValue(Dynamic, e.Value, null);
+					if (e.Value == null)
+					{
+						Dynamic.ClearValue((System.Windows.DependencyProperty)Dynamic.GetType().GetField(name + "Property").GetValue(null));
+					}
+					else
+					{
+						property.SetValue(Dynamic, e.Value, null);
+					}
 				}
 			}
 		}
