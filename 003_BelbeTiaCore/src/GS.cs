@@ -6,6 +6,7 @@ using System.Text;
 using System.Security.Cryptography;
 using System.Net.Sockets;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Management;
 using System.Xml.Serialization;
@@ -76,8 +77,8 @@ namespace BelbeTia.Core
 
 			try
 			{
-				ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-				moc = searcher.Get();
+				using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
+					moc = searcher.Get();
 				ar = new List<StringDictionary>();
 				foreach (ManagementObject mo in moc)
 				{
@@ -99,6 +100,11 @@ namespace BelbeTia.Core
 			}
 			catch
 			{
+			}
+			finally
+			{
+				if (moc != null)
+					moc.Dispose();
 			}
 
 			return ar;
@@ -200,7 +206,7 @@ namespace BelbeTia.Core
 			switch (Serializer.method)
 			{
 				case SerializerMethod.BINARY:
-					o = BinaryDeserialize(file);
+					o = BinaryDeserialize(file, t);
 					break;
 				case SerializerMethod.XML:
 					o = XmlDeserialize(file, t);
@@ -228,6 +234,7 @@ namespace BelbeTia.Core
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
 			MemoryStream stream = new MemoryStream();
 			formatter.Serialize(stream, o);
+			stream.Position = 0;
 			return stream;
 		}
 
@@ -275,8 +282,9 @@ namespace BelbeTia.Core
 		/// Deserializes the object from the file specified
 		/// </summary>
 		/// <param name="file">file path to deserialize from</param>
+		/// <param name="t">Type of object; the file may hold only it and the types of its fields</param>
 		/// <returns>Object from the serialized object</returns>
-		public static object BinaryDeserialize(string file)
+		public static object BinaryDeserialize(string file, Type t)
 		{
 			if (file == null)
 				throw new ArgumentNullException("file", "invalid null argument");
@@ -289,6 +297,7 @@ namespace BelbeTia.Core
 			try
 			{
 				deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+				deserializer.Binder = new ExpectedTypesBinder(t);
 				stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
 				return deserializer.Deserialize(stream);
 			}
@@ -315,6 +324,7 @@ namespace BelbeTia.Core
 			System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(o.GetType());
 			MemoryStream stream = new MemoryStream();
 			serializer.Serialize(stream, o);
+			stream.Position = 0;
 			return stream;
 		}
 
@@ -464,6 +474,41 @@ namespace BelbeTia.Core
 			return o;
 		}
 		#endregion
+	}
+
+	/// <summary>
+	/// Lets a BinaryFormatter make only the expected type and the types that its serialized fields
+	/// hold, so that a file cannot make it create any other object.
+	/// </summary>
+	class ExpectedTypesBinder : SerializationBinder
+	{
+		private List<Type> types = new List<Type>();
+
+		public ExpectedTypesBinder(Type t)
+		{
+			Add(t);
+		}
+
+		private void Add(Type t)
+		{
+			if (t == null || types.Contains(t))
+				return;
+			types.Add(t);
+			if (t.HasElementType)
+				Add(t.GetElementType());
+			for (Type declaring = t; declaring != null; declaring = declaring.BaseType)
+				foreach (FieldInfo field in declaring.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!field.IsNotSerialized)
+						Add(field.FieldType);
+		}
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			foreach (Type t in types)
+				if (t.FullName == typeName)
+					return t;
+			throw new SerializationException("Unexpected type in serialized data: " + typeName);
+		}
 	}
 
 	public class DataReceivedEventArgs

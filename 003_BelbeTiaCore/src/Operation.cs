@@ -82,6 +82,11 @@ namespace BelbeTia.Core
 			}
 
 			retries--;
+			// A failed operation runs again from Pending.
+			if (state == OperationState.Failed)
+			{
+				SetState(OperationState.Pending);
+			}
 			Execute();
 		}
 

@@ -299,8 +299,14 @@ namespace BelbeTia.Core
 			RegistryKey subKey = fullPath.RootKey.OpenSubKey(fullPath.SubKey, true);
 			if (subKey == null) return;
 
-			subKey.DeleteValue(fullPath.ValueName);
-			subKey.Close();
+			try
+			{
+				subKey.DeleteValue(fullPath.ValueName);
+			}
+			finally
+			{
+				subKey.Close();
+			}
 		}
 
 		/// <summary>

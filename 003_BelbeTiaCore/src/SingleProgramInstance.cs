@@ -156,7 +156,7 @@ namespace BelbeTia.Core
                 }
                 else
                 {
-                    Win32.Win32Helper.ShowWindow(raiseHandle, Win32.ShowWindowCmds.SW_RESTORE);
+                    Win32.Win32Helper.ShowWindow(raiseHandle, Win32.ShowWindowCmds.SW_SHOW);
                 }
 
                 // Set foreground window.
@@ -186,6 +186,12 @@ namespace BelbeTia.Core
                 // Release only when this instance created, and so owns, the mutex. ReleaseMutex
                 // must run on the thread that owns the mutex, or it throws.
                 this.mutex.ReleaseMutex();
+            }
+            // every instance closes its own handle of the mutex
+            if (this.mutex != null)
+            {
+                this.mutex.Close();
+                this.mutex = null;
             }
             // if shared memory for that mutex created, then close that too
             if (SingleProgramInstance.sharedMemory != null)

@@ -181,7 +181,7 @@ namespace BelbeTia.Core
             
 			res = res.Replace( "|[", "\x0C" ); // handie replacement chars to prevent
 			// The control characters hide escaped brackets from the section search and are put
-			// back at the end.
+			// back at the end as plain brackets.
 			res = res.Replace( "|]", "\x0B" ); // recursive '|[' being treated as repl param
 
 			
@@ -229,8 +229,8 @@ namespace BelbeTia.Core
 
 				res = res.Replace("#" + paramName + "#", paramValue);
 			}
-			res = res.Replace( "\x0C", "|[" );
-			res = res.Replace( "\x0B", "|]" );
+			res = res.Replace( "\x0C", "[" );
+			res = res.Replace( "\x0B", "]" );
 
 			return res;
 		}

@@ -69,6 +69,26 @@ namespace BelbeTia.Tests
         }
 
         [Fact]
+        public void AFileThatCannotBeOpenedIsNotReplacedByALaterFlush()
+        {
+            var h = new XmlFileStorageHandler(Uri("locked.xml"));
+            h.Write("a", typeof(int), 1, SettingSecurity.None);
+            h.Flush();
+
+            var later = new XmlFileStorageHandler(Uri("locked.xml"));
+            using (new FileStream(Path.Combine(root, "locked.xml"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                later.Write("b", typeof(int), 2, SettingSecurity.None);
+            later.Flush();   // not yet read: nothing written
+            Assert.Equal(1, new XmlFileStorageHandler(Uri("locked.xml")).Read("a", typeof(int), SettingSecurity.None));
+
+            later.Write("c", typeof(int), 3, SettingSecurity.None);   // read now, and kept with b
+            later.Flush();
+            var r = new XmlFileStorageHandler(Uri("locked.xml"));
+            Assert.Equal(1, r.Read("a", typeof(int), SettingSecurity.None));
+            Assert.Equal(2, r.Read("b", typeof(int), SettingSecurity.None));
+        }
+
+        [Fact]
         public void OptionsAreToldOfTheirOwnChangesOnly()
         {
             var mine = new ChatOptions("p1");

@@ -41,6 +41,39 @@ namespace BelbeTia.Tests
 			Assert.Equal(new[] { "Reset:-1:-1" }, seen.ToArray());
 			var ex = Assert.Throws<ArgumentOutOfRangeException>(() => list.Move(0, 1));
 			Assert.Contains("outside the bounds", ex.Message);
+
+			// a move reported as it happened leaves nothing for a later Reset
+			list.Add("x"); list.Add("y");
+			seen.Clear();
+			list.Move(0, 1);
+			list.EnableEvents(false);
+			list.EnableEvents(true);
+			Assert.Equal(new[] { "Moved:1:0" }, seen.ToArray());
+		}
+
+		class Items : WatchList
+		{
+			public void Add(Item item) { List.Add(item); }
+		}
+
+		[Fact]
+		public void ClearedItemsNoLongerReportToTheListOrHash()
+		{
+			var item = new Item();
+			var list = new Items();
+			var hash = new WatchHash();
+			var seen = new List<WatchChangedType>();
+			list.WatchChanged += (s, e) => seen.Add(e.ChangeType);
+			hash.WatchChanged += (s, e) => seen.Add(e.ChangeType);
+			list.EnableEvents(true);
+			hash.EnableEvents(true);
+			list.Add(item);
+			((System.Collections.IDictionary)hash).Add("k", item);
+			list.Clear();
+			hash.Clear();
+			seen.Clear();
+			item.Touch();
+			Assert.Empty(seen);
 		}
 
 		[Fact]
@@ -112,7 +145,7 @@ namespace BelbeTia.Tests
 			var record = new Record { Name = "a<b>&\"c\"", Count = 7 };
 
 			Serializer.BinarySerialize(Path.Combine(dir, "r.bin"), record);
-			var fromBinary = (Record)Serializer.BinaryDeserialize(Path.Combine(dir, "r.bin"));
+			var fromBinary = (Record)Serializer.Deserialize(Path.Combine(dir, "r.bin"), typeof(Record));
 			Serializer.XmlSerialize(Path.Combine(dir, "r.xml"), record);
 			var fromXml = (Record)Serializer.XmlDeserialize(Path.Combine(dir, "r.xml"), typeof(Record));
 
@@ -121,6 +154,15 @@ namespace BelbeTia.Tests
 			Assert.Equal(7, fromXml.Count);
 			Assert.Equal(record.Name, fromXml.Name);
 			Assert.Contains("<Count>7</Count>", File.ReadAllText(Path.Combine(dir, "r.xml")));
+
+			// the returned streams are read from their start
+			var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			Assert.Equal(7, ((Record)formatter.Deserialize(Serializer.Serialize(record))).Count);
+			Assert.Contains("<Count>7</Count>", new StreamReader(Serializer.XmlSerialize(record)).ReadToEnd());
+
+			// a file that holds some other type is refused
+			Serializer.BinarySerialize(Path.Combine(dir, "other.bin"), new System.Collections.Hashtable { { "k", 1 } });
+			Assert.Throws<System.Runtime.Serialization.SerializationException>(() => Serializer.Deserialize(Path.Combine(dir, "other.bin"), typeof(Record)));
 		}
 
 		[Fact]

@@ -110,6 +110,11 @@ namespace BelbeTia.Tests
             {
                 ActionSound.SuppressSounds = false;
             }
+
+            // actions of the same file, in any case, are one in a set
+            var set = new System.Collections.Generic.HashSet<ActionSound> { action, new ActionSound { SoundFile = action.SoundFile.ToUpperInvariant() } };
+            Assert.Single(set);
+            Assert.Equal(new ActionSound().GetHashCode(), new ActionSound().GetHashCode());
         }
 
         [Fact]

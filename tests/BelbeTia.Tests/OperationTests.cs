@@ -16,7 +16,9 @@ namespace BelbeTia.Tests
 
             public TestOp() : base(new object()) { StateChanged += (s, e) => States.Add(State); }
             public override string Message { get { return "test"; } }
-            protected override void OnExecute() { if (Throw != null) throw Throw; }
+            public int Runs;
+            public TestOp(int retries) : this() { this.retries = retries; retryDelay = 0; }
+            protected override void OnExecute() { Runs++; if (Throw != null) throw Throw; }
             protected override void OnCancelling()
             {
                 CancellingIn = _state;
@@ -85,6 +87,20 @@ namespace BelbeTia.Tests
             Assert.Equal(OperationState.Failed, op.State);
             op.Execute();
             Assert.Equal(new[] { OperationState.Executing, OperationState.Failed }, op.States.ToArray());
+        }
+
+        [Fact]
+        public void RetryRunsAFailedOperationAgainWhileRetriesRemain()
+        {
+            var op = new TestOp(1);
+            op.Execute();
+            op.Fail("busy");
+            op.Retry();
+            op.Done();
+            op.Retry();
+            Assert.Equal(2, op.Runs);
+            Assert.True(op.Succeeded);
+            Assert.False(op.TryAgain);
         }
     }
 }

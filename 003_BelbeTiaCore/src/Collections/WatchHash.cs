@@ -53,6 +53,14 @@ namespace BelbeTia.Core.Collections
 
         protected override void OnClear()
         {
+            // Cleared values no longer report to this hash.
+            foreach (object value in InnerHashtable.Values)
+            {
+                if (value is IWatchableType)
+                {
+                    (value as IWatchableType).Updated -= new EventHandler(WatchItem_Updated);
+                }
+            }
         }
 
         protected override void OnClearComplete()

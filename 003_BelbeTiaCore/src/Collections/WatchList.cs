@@ -16,8 +16,8 @@ namespace BelbeTia.Core.Collections
         private int eventsEnabled;
         private bool dirty;
         /// <summary>
-        /// Set during Move so the RemoveAt/Insert pair raises no Added or Removed. Only the single
-        /// Moved event is raised.
+        /// Set during Move so the RemoveAt/Insert pair raises no Added or Removed and sets no dirty.
+        /// Only the single Moved event is raised, or dirty set, by Move itself.
         /// </summary>
         private bool moving;
         private WatchChangedEventHandler acWatchChanged;
@@ -109,6 +109,14 @@ namespace BelbeTia.Core.Collections
 
         protected override void OnClear()
         {
+            // Cleared items no longer report to this list.
+            foreach (object value in InnerList)
+            {
+                if (value is IWatchableType)
+                {
+                    (value as IWatchableType).Updated -= new EventHandler(WatchItem_Updated);
+                }
+            }
         }
 
         protected override void OnClearComplete()
@@ -137,7 +145,7 @@ namespace BelbeTia.Core.Collections
             {
                 OnWatchChanged(WatchChangedType.Added, value, index, -1);
             }
-            else
+            else if (!moving)
             {
                 dirty = true;
             }
@@ -182,7 +190,7 @@ namespace BelbeTia.Core.Collections
                 // OldIndex is where the item stood before removal.
                 OnWatchChanged(WatchChangedType.Removed, value, -1, index);
             }
-            else
+            else if (!moving)
             {
                 dirty = true;
             }

@@ -149,6 +149,7 @@ namespace BelbeTia.Core.Configuration
 		public override void RemoveKey(string key)
 		{
 			fileStorage.RemoveKey(key);
+			this.isDirty = this.fileStorage.IsDirty;
 		}
 
 		public override void Flush()
@@ -257,12 +258,15 @@ namespace BelbeTia.Core.Configuration
 						if (createOrUpdateResult == Sake.Result.sr_noerror) this.recordID = recordIDOutput;
 					}
 
+					// The settings stay dirty when the record is not stored, so the next flush tries again.
 					if (createOrUpdateResult != Sake.Result.sr_noerror) {
 						Log.Warning("Error storing settings for: " + context.ProfileID.ToString());
+						return;
 					}
 				}
 				catch (Exception e) {
 					Log.Warning("Error storing settings for: " + context.ProfileID.ToString(), e);
+					return;
 				}
 			}
 

@@ -623,6 +623,10 @@ namespace BelbeTia.Core.Configuration
 					reader = WebRequest.Create(Storage);
 					response = reader.GetResponse();
 					s = response.GetResponseStream();
+					// Once the file is open it counts as read, even if it proves malformed: what was
+					// parsed before the error is kept. A file that could not be opened (locked, for
+					// one) is tried again at the next access, so a flush in between cannot replace it.
+					this.IsRead = true;
 				
 					// read the file.
 					read(s);
@@ -637,10 +641,6 @@ namespace BelbeTia.Core.Configuration
 						s.Close();
 					if(response!=null)
 						response.Close();
-
-					// IsRead is set even after a read error, so a corrupt file is not retried and
-					// whatever was parsed before the error is kept.
-					this.IsRead = true;
 				}
 			}
 		}

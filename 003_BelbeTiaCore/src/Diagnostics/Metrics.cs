@@ -77,7 +77,10 @@ namespace BelbeTia.Core.Diagnostics
 			AddReportAggregates(report, getStaged());
 			AddReportFooter(report);
 
-			queue.Enqueue(report.ToString());
+			lock (typeof(Metrics))
+			{
+				queue.Enqueue(report.ToString());
+			}
 			startProcessing();
 		}
 
@@ -97,7 +100,10 @@ namespace BelbeTia.Core.Diagnostics
 			AddReportAggregates(report, getStaged());
 			AddReportFooter(report);
 
-			queue.Enqueue(report.ToString());
+			lock (typeof(Metrics))
+			{
+				queue.Enqueue(report.ToString());
+			}
 			startProcessing();
 		}
 
@@ -117,7 +123,10 @@ namespace BelbeTia.Core.Diagnostics
 			AddReportAggregates(report, getStaged());
 			AddReportFooter(report);
 
-			queue.Enqueue(report.ToString());
+			lock (typeof(Metrics))
+			{
+				queue.Enqueue(report.ToString());
+			}
 			startProcessing();
 		}
 
@@ -316,14 +325,18 @@ namespace BelbeTia.Core.Diagnostics
 
 		static void startProcessing()
 		{
-			if (!processing && queue.Count > 0 && CanSend)
+			// Callers and the completion of a send, on a pool thread, swap the queue one at a time.
+			lock (typeof(Metrics))
 			{
-				processing = true;
-				Queue sendQueue  = queue;
-				queue = new Queue();
+				if (!processing && queue.Count > 0 && CanSend)
+				{
+					processing = true;
+					Queue sendQueue  = queue;
+					queue = new Queue();
 
-				SendMetricDelegate del = new SendMetricDelegate(transmit);
-				del.BeginInvoke(sendQueue, sendCompleted, null);
+					SendMetricDelegate del = new SendMetricDelegate(transmit);
+					del.BeginInvoke(sendQueue, sendCompleted, null);
+				}
 			}
 		}
 

@@ -73,7 +73,8 @@ namespace BelbeTia.Core.Reactions
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode() ^ soundFile.GetHashCode();
+			// Equal actions, whose file names differ at most in case, give the same hash.
+			return soundFile == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(soundFile);
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace BelbeTia.Core.Win32
 	public enum ShowWindowCmds
 	{
 		SW_SHOWNORMAL = 1,
-		SW_RESTORE = 9
+		SW_SHOW = 5
 	}
 
 	/// <summary>Indexes of <see cref="Win32Helper.GetDeviceCaps"/> (the values of the Windows constants).</summary>
