@@ -37,9 +37,11 @@ namespace BelbeTia.Services
 
 		public void ClearCache()
 		{
-			// Unsaved changes are written out before the cached table is dropped.
+			// Unsaved changes are written out before the cached table is dropped; a table that
+			// could not be written stays, so that a later Save writes it.
 			Save();
-			data = null;
+			if(!changed)
+				data = null;
 		}
 
 		public void Load()

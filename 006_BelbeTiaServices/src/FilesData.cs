@@ -54,10 +54,11 @@ namespace BelbeTia.Services
 		/// </summary>
 		public void ClearCache()
 		{
-			// be nice and save any changes
+			// be nice and save any changes; a table that could not be written stays loaded
 			Save();
 
-			data = null;
+			if (!changed)
+				data = null;
 		}
 
 		/// <summary>

@@ -144,7 +144,7 @@ namespace BelbeTia.Services
 
 				case "HASVAL":
 					// An empty value shows parms[0], and a non-empty one shows parms[1]. "#VAL#"
-					// yields the suffix text alone. With too few parms, the default result is
+					// shows the value with its suffix. With too few parms, the default result is
 					// kept.
 					if (parms != null)
 					{
@@ -161,7 +161,7 @@ namespace BelbeTia.Services
 							{
 								if (parms[1] == "#VAL#")
 								{
-									sRet = suffix;
+									sRet = value + suffix;
 								}
 								else
 								{
@@ -237,13 +237,13 @@ namespace BelbeTia.Services
 			{
 				// Format is:  Sort@BLAH, Sort^Blah, Sort~Blah, 00-99@Blah
 				description = parts[0];
-				// By the code, a sort prefix is a marker character followed by two digits:
-				// "@05Time Limit" gives sort "@05" and description "Time Limit".
-				if (description[0] == '@' ||
-					description[0] == '^' ||
-					description[0] == '~')
+				// A sort prefix is two digits followed by a marker character: "05@Time Limit"
+				// gives sort "05@" and description "Time Limit".
+				if (description.Length >= 3 && (description[2] == '@' ||
+					description[2] == '^' ||
+					description[2] == '~'))
 				{
-					if (Util.IsNumeric(description.Substring(1, 2)))
+					if (Util.IsNumeric(description.Substring(0, 2)))
 					{
 						sort = description.Substring(0, 3);
 						description = description.Substring(3);
@@ -331,10 +331,9 @@ namespace BelbeTia.Services
 			foreach (object obj in data)
 			{
 				section = (string)obj;
-				// Split on every '=', so only the text up to a second '=' is kept as the value. A
-				// repeated key keeps the last entry. "Key=" stores an empty value, which parseRule
-				// treats as no rule.
-				parts = section.Split(sep);
+				// Split at the first '=' only, so a value may hold '=' itself. A repeated key keeps
+				// the last entry. "Key=" stores an empty value, which parseRule treats as no rule.
+				parts = section.Split(sep, 2);
 				if (parts.Length >= 2)
 				{
 					rules[parts[0]] = parts[1];

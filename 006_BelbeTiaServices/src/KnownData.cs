@@ -67,7 +67,9 @@ namespace BelbeTia.Services
 		public void ClearCache()
 		{
 			Save();
-			data = null;
+			// a table that could not be written stays loaded
+			if(!changed)
+				data = null;
 		}
 
 		public void Load()

@@ -103,8 +103,9 @@ public class BField1942 : ModDetector
 
         string mapDir = mod.FullFilePath + "\\Archives\\bf1942\\levels";
         string mapName;
-        // This throws if a mod has no levels folder. Nothing here catches it, so the remaining
-        // mods are not scanned either.
+        // A mod without a levels folder has no maps.
+        if(!Directory.Exists(mapDir))
+            return;
         string[] maps = Directory.GetFiles(mapDir, "*.rfa");
 
         foreach(string map in maps)

@@ -39,7 +39,7 @@ namespace BelbeTia.Services
 			if(Directory.Exists(root) == false)
 			{
 				root = null;
-				throw new DirectoryNotFoundException(root);
+				throw new DirectoryNotFoundException(path);
 			}
 			// Matching starts at this offset, so the root prefix of each path never takes part in
 			// the pattern.
@@ -147,13 +147,13 @@ namespace BelbeTia.Services
 						pn = addNode(pnc, g.Value);
 						// A node already marked mod or map keeps that type, so a later tentative
 						// match cannot downgrade it and get it pruned.
-						if(pn.Type != "mod")  pn.Type = "tmod";
+						if(pn.Type != "mod" && pn.Type != "map")  pn.Type = "tmod";
 						pnc = pn.Children;
 					}
 					if(g == m.Groups["tmap"]) 
 					{ 
 						pn = addNode(pnc, g.Value); 
-						if(pn.Type != "map")  pn.Type = "tmap";  
+						if(pn.Type != "map" && pn.Type != "mod")  pn.Type = "tmap";  
 						pnc = pn.Children;
 					}
 				}

@@ -86,8 +86,9 @@ namespace BelbeTia.Services
 			if(t != null) 
 				if(Util.IsEmpty(t.Title) == false) 
 					return t.Title;
-			// Rules with no title in the map go to the game type config for a generic title.
-			return gameTypeConfig.TranslateRule(rule);
+			// Rules with no title in the map go to the game type config for a generic title; a
+			// translator without a service has none, and gives the rule itself.
+			return gameTypeConfig != null ? gameTypeConfig.TranslateRule(rule) : rule;
 		}
 
 		public string RuleDescription(string context, string rule)
@@ -161,7 +162,7 @@ namespace BelbeTia.Services
 				return s;
 			}
 			// fallback to generic handling
-			return gameTypeConfig.TranslateRuleValue(rule,value);
+			return gameTypeConfig != null ? gameTypeConfig.TranslateRuleValue(rule,value) : value;
 		}
 
 		public string RuleValueDescription(string context, string rule, string value)

@@ -60,12 +60,13 @@ namespace BelbeTia.Services
 	
 		public void ClearCache()
 		{
-			// Save only logs its errors, so the items are dropped here whether or not they were
-			// written.
+			// Save only logs its errors; items it could not write stay loaded, so that a later
+			// Save or ClearCache writes them.
 			Save();
 
 			// Setting data null (this is our unloading cue)
-			data = null;
+			if(changed == false)
+				data = null;
 		}
 
 		public void Load()

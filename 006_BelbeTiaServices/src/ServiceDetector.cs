@@ -321,8 +321,11 @@ namespace BelbeTia.Services
 				this.scanning = true;
 				this.doQuickScan();
 				// The deep scan runs after the quick scan, so paths from known locations are found
-				// first and keep the preferred index 0.
-				this.doDeepScan();
+				// first and keep the preferred index 0. A cancel during the quick scan ends both.
+				if (!this.CancelRequested())
+				{
+					this.doDeepScan();
+				}
 			}
 			finally
 			{
@@ -984,11 +987,9 @@ namespace BelbeTia.Services
 				// See if it matches .
 				if (svc.PathMustInc != null)
 				{
-					if (fullPath.ToLower().IndexOf(svc.PathMustInc.ToLower()) == -1)
-					{
-						return false;
-					}
-					if (!Regex.IsMatch(fullPath.ToLower(), svc.PathMustInc.ToLower()))
+					// The value is a part of the path or a regular expression.
+					if (fullPath.ToLower().IndexOf(svc.PathMustInc.ToLower()) == -1
+						&& !Regex.IsMatch(fullPath.ToLower(), svc.PathMustInc.ToLower()))
 					{
 						return false;
 					}

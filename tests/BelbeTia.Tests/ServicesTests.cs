@@ -37,12 +37,13 @@ namespace BelbeTia.Tests
 <TranslationMap Name='mode'><Translations><Translation Name='2' Title='Hard'/></Translations></TranslationMap>
 </MapsData></TranslationMaps>";
         const string GameTypes = "[gametypes]\nctf=Capture the Flag\\-mode ctf\nctf:pro=Pro CTF\\-mode ctf -pro\ndefault=Deathmatch\\-mode dm\n" +
-            "[Rules]\ntimelimit=@05Time Limit\\ min\nff=Friendly Fire\\\\YESNO\npassword=Password\\\\HASVAL\\None\\Set\nskill=Skill\\\\LOOKUP\\1\\Easy\\2\\Hard\n";
+            "[Rules]\ntimelimit=05@Time Limit\\ min\nff=Friendly Fire\\\\YESNO\npassword=Password\\\\HASVAL\\None\\Set\nskill=Skill\\\\LOOKUP\\1\\Easy\\2\\Hard\n" +
+            "maxping=Max Ping\\ ms\\HASVAL\\None\\#VAL#\nnodescription=\\ s\n";
 
         public ServicesFixture()
         {
             foreach (string f in new[] { "Games/Game1/game.exe", "Games/Game1/data.pak", "Games/game2/game.exe", "Games/game2/demo.txt",
-                "Games/game3/game3.exe", "Games/Game1/Mods/ModA/init.con", "Games/Game1/Mods/ModA/Archives/bf1942/levels/Wake.rfa",
+                "Games/game3/game3.exe", "Games/Game1/Mods/ModA/init.con", "Games/Game1/Mods/ModA/Archives/bf1942/levels/Wake.rfa", "Games/Game1/Mods/ModC/init.con",
                 "Games/Game1/Mods/ModB/readme.txt", "Apps/Found/deep.exe", "Apps/Skip/hidden.exe" })
                 Write(f, "");
             using (RegistryKey k = Registry.CurrentUser.CreateSubKey(RegKey))
@@ -210,6 +211,16 @@ namespace BelbeTia.Tests
         [Fact]
         public void DeepScanFindsAnExecutableBelowAStartFolderAndSkipsAnOmittedFolder()
         {
+            // cancelled during its quick scan, a deep scan does not search the drive
+            var cancelled = new ServiceDetector();
+            bool once = false;
+            cancelled.ProgressEvent += (s, e) => { if (!once) { once = true; cancelled.Cancel(); } };
+            cancelled.StartDirectories = new[] { fx.Root + "/Apps" };
+            cancelled.PriorityDirectories = new string[0];
+            cancelled.Init(fx.Manager.Services);
+            cancelled.DeepScan();
+            Assert.False(cancelled.IsInstalled("game5"));
+
             var detector = new ServiceDetector();
             var progress = new List<float>();
             detector.ProgressEvent += (s, e) => progress.Add(e.Percent);
@@ -235,8 +246,12 @@ namespace BelbeTia.Tests
             detector.QuickScan(game1);
             detector.QuickScan(game1);   // a second scan finds the same children again
 
-            Assert.Equal(new[] { "moda" }, game1.Children.Select(c => c.UniqueName));
-            Service moda = game1.Children[0];
+            Assert.Equal(new[] { "moda", "modc" }, game1.Children.Select(c => c.UniqueName).OrderBy(n => n));   // ModC has no levels folder
+            Service moda = game1.GetChild("moda");
+            Service modc = game1.GetChild("modc");
+            Assert.True(modc.Installed);
+            ModDetector.Create("file", "Mods").Detect(modc);
+            Assert.Empty(modc.Children);
             Assert.Same(fx["game1:moda"], moda);                  // the known mod, not a second one
             Assert.True(moda.Installed);
             Assert.Equal(new[] { "wake" }, moda.Children.Select(c => c.UniqueName));
@@ -267,6 +282,10 @@ namespace BelbeTia.Tests
             Assert.Equal("Time Limit", rt.RuleTitle(RuleTranslator.ResultContext, "timelimit"));   // gametype.cfg
             Assert.Equal("30 min", rt.RuleValueTitle(RuleTranslator.ResultContext, "timelimit", "30"));
             Assert.Equal("unknown", rt.RuleTitle("-", "unknown"));
+
+            var none = new RuleTranslator(null);   // no service: empty maps and no game type config
+            Assert.Equal("fl", none.RuleTitle("-", "fl"));
+            Assert.Equal("20", none.RuleValueTitle("-", "fl", "20"));
         }
 
         [Fact]
@@ -284,6 +303,9 @@ namespace BelbeTia.Tests
             Assert.Equal("Hard", cfg.TranslateRuleValue("skill", "2"));
             Assert.Equal("9", cfg.TranslateRuleValue("skill", "9"));
             Assert.Equal("Time Limit", cfg.TranslateRule("timelimit"));
+            Assert.Equal("100 ms", cfg.TranslateRuleValue("maxping", "100"));
+            Assert.Equal("None", cfg.TranslateRuleValue("maxping", ""));
+            Assert.Equal("nodescription", cfg.TranslateRule("nodescription"));
         }
 
         [Fact]
@@ -305,8 +327,8 @@ namespace BelbeTia.Tests
                 @"[/\\](?<mod>[^/\\]+)[/\\]init\.con$|[/\\](?<tmod>[^/\\]+)[/\\]readme\.txt$|[/\\](?<mod>[^/\\]+)[/\\].*[/\\](?<map>[^/\\]+)\.rfa$");
             pp.Find();
 
-            PathNode mod = Assert.Single(pp.Nodes);
-            Assert.Equal("ModA", mod.Name);
+            Assert.Equal(new[] { "ModA", "ModC" }, pp.Nodes.Cast<PathNode>().Select(n => n.Name).OrderBy(n => n));   // ModB's tentative node is pruned
+            PathNode mod = pp.Nodes.Cast<PathNode>().First(n => n.Name == "ModA");
             Assert.Equal("mod", mod.Type);
             PathNode map = Assert.Single(mod.Children);
             Assert.Equal("Wake", map.Name);
