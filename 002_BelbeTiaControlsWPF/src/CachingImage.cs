@@ -96,13 +96,22 @@ namespace BelbeTia.Controls.WPF
 
             // In order to keep the images from hogging memory.  Dispose directly
             Unloaded += CachingImage_Unloaded;
+            Loaded += CachingImage_Loaded;
         }
 
         private void CachingImage_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Releases the decoded bitmap when unloaded. Reloading downloads it again only if the
-            // earlier download had not completed, so a finished image stays blank.
+            // Releases the decoded bitmap when unloaded; loading again downloads it again.
             Content.Source = null;
+        }
+
+        private void CachingImage_Loaded(object sender, RoutedEventArgs e)
+        {
+            // An image released by Unloaded is fetched again (from the cache when it allows).
+            if (State == CachingImageState.Loaded && Content.Source == null)
+            {
+                Update();
+            }
         }
 
         protected override void OnSourceChanged(object oldValue, object newValue)
@@ -146,8 +155,8 @@ namespace BelbeTia.Controls.WPF
                 // Load up image
                 BitmapImage img = new BitmapImage();
                 img.BeginInit();
-                // Without a cache option the stream is read lazily; decoding errors may therefore
-                // surface later rather than in this try block.
+                // The image is decoded at EndInit, so decoding errors surface in this try block.
+                img.CacheOption = BitmapCacheOption.OnLoad;
                 img.StreamSource = new MemoryStream(data);
                 img.EndInit();
 

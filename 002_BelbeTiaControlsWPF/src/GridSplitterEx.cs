@@ -464,7 +464,18 @@ namespace BelbeTia.Controls.WPF
             splitter = (int)GetValue(
                 GetEffectiveResizeDirection() == GridResizeDirection.Columns ?
                 Grid.ColumnProperty : Grid.RowProperty);
-            switch(ResizeBehavior)
+            GridResizeBehavior behavior = ResizeBehavior;
+            if (behavior == GridResizeBehavior.BasedOnAlignment)
+            {
+                // As for GridSplitter: aligned to the start of its own definition, the splitter
+                // resizes the one before and its own; aligned to the end, its own and the one after.
+                bool columns = GetEffectiveResizeDirection() == GridResizeDirection.Columns;
+                if (columns ? HorizontalAlignment == HorizontalAlignment.Left : VerticalAlignment == VerticalAlignment.Top)
+                    behavior = GridResizeBehavior.PreviousAndCurrent;
+                else if (columns ? HorizontalAlignment == HorizontalAlignment.Right : VerticalAlignment == VerticalAlignment.Bottom)
+                    behavior = GridResizeBehavior.CurrentAndNext;
+            }
+            switch(behavior)
             {
                 case GridResizeBehavior.CurrentAndNext:
                     previous = splitter;

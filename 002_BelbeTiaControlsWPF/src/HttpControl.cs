@@ -170,13 +170,14 @@ namespace BelbeTia.Controls.WPF
 
         private void ProcessDownloadResults(object ret)
         {
-            CloseDownload();
             DownloadDataCompletedEventArgs e = (DownloadDataCompletedEventArgs)ret;
-            // Cancellation comes from CloseDownload, so no failure or retry handling is done.
+            // Cancellation comes from CloseDownload, which has already let go of that client, so
+            // no failure or retry handling is done, and a client started since stays open.
             if (e.Cancelled)
             {
                 return;
             }
+            CloseDownload();
 
             if (e.Error != null)
             {
@@ -210,8 +211,8 @@ namespace BelbeTia.Controls.WPF
 
             // Retry the download after a delay
             _numRetries++;
-            // A failure while a retry timer is pending replaces the reference, and StopRetryTimer
-            // then stops only the newest timer.
+            // A retry timer still pending is stopped before it is replaced.
+            StopRetryTimer();
             _retryTimer = new DispatcherTimer();
             _retryTimer.Interval = TimeSpan.FromSeconds(RetryDelay);
             _retryTimer.Tick += (s, args) =>

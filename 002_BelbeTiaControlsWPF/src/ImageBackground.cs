@@ -163,10 +163,12 @@ namespace BelbeTia.Controls.WPF
                 return;
 
             WindowInteropHelper helper = new WindowInteropHelper(win);
-            DManager.Graphics gFx = DManager.Graphics.FromHwnd(helper.Handle);
-            // A null region removes the window region, making the whole window visible again; true
-            // repaints it.
-            Win32Helper.SetWindowRgn(helper.Handle, System.IntPtr.Zero, true);
+            using (DManager.Graphics gFx = DManager.Graphics.FromHwnd(helper.Handle))
+            {
+                // A null region removes the window region, making the whole window visible again;
+                // true repaints it.
+                Win32Helper.SetWindowRgn(helper.Handle, System.IntPtr.Zero, true);
+            }
         }
     }
 }

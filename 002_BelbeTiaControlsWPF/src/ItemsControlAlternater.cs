@@ -38,10 +38,11 @@ namespace BelbeTia.Controls.WPF
             IEnumerator<KeyValuePair<int, DependencyObject>> items = GetItems(control);
             while (items.MoveNext())
             {
+                // A plain ItemsControl shows each item in a ContentPresenter; a list's own item
+                // containers, such as a ListBoxItem, are shaded themselves.
                 ContentPresenter presenter = items.Current.Value as ContentPresenter;
-                if (presenter == null) continue;
-
-                FrameworkElement element = VisualTreeHelper.GetChild(presenter, 0) as FrameworkElement;
+                FrameworkElement element = presenter == null ? items.Current.Value as FrameworkElement
+                    : VisualTreeHelper.GetChild(presenter, 0) as FrameworkElement;
                 if (element == null) continue;
 
                 // Indexes start at 0, so rows 1, 3, 5 get the brush and the rest have any local
@@ -119,13 +120,11 @@ namespace BelbeTia.Controls.WPF
                 items = ((IEnumerable)control.Items).GetEnumerator();
             while (items.MoveNext())
             {
-                // First try to treat the item as a DependencyObject. 
-                // Return it only if it succeeds.
-                DependencyObject container = items.Current as DependencyObject;
+                // The container generated for the item, or the item itself when it is its own
+                // container. Items with no container yet just advance the index.
+                DependencyObject container = control.ItemContainerGenerator.ContainerFromIndex(index);
                 if (container != null)
                 {
-                    // Only items that are DependencyObjects are yielded; plain data items just
-                    // advance the index.
                     yield return new KeyValuePair<int, DependencyObject>(index, container);
                 }
                 index++;

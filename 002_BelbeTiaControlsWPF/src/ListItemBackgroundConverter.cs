@@ -49,8 +49,7 @@ namespace BelbeTia.Controls.WPF
         public object ConvertBack(object value, Type targetType, object parameter,
             System.Globalization.CultureInfo culture)
         {
-            // The exception is returned, not thrown, so a two-way binding receives it as a value.
-            return new NotSupportedException();
+            throw new NotSupportedException();
         }
     }
 }

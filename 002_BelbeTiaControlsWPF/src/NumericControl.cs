@@ -48,16 +48,21 @@ namespace BelbeTia.Controls.WPF
                 Text = string.Empty;
                 return;
             }
-            int inputValue = 0;
+            double inputValue = 0;
             try
             {
-                inputValue = Int32.Parse(s);
+                inputValue = Double.Parse(s);
             }
             catch
             {
+                // Not a number (two separators, say): only the filtered characters are kept.
+                if (string.Compare(s, Text) != 0)
+                {
+                    this.Text = s;
+                }
                 return;
             }
-            int inputValueForComparision = inputValue;
+            double inputValueForComparision = inputValue;
             //** Number greater than max value not allowed
             if (inputValue > max)
             {

@@ -98,14 +98,7 @@ namespace BelbeTia.DataModel
                 bitmap.UnlockBits(data);
 
                 bool hasHoles;
-                DManager.Region shape = Imaging.CreateRegionFromBitmap(bitmap, shapeColor, out hasHoles);
-                // An image made only of the shape colour gives no region at all
-                if (shape == null)
-                {
-                    shape = new DManager.Region();
-                    shape.MakeEmpty();
-                }
-                return shape;
+                return Imaging.CreateRegionFromBitmap(bitmap, shapeColor, out hasHoles);
             }
         }
     }

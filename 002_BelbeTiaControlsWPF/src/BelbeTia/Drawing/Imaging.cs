@@ -67,6 +67,12 @@ namespace BelbeTia.Drawing
             {
                 r = new Region(new Rectangle(0, 0, image.Width, image.Height));
             }
+            else if (r == null)
+            {
+                // every pixel is transparent
+                r = new Region();
+                r.MakeEmpty();
+            }
             return r;
         }
 
