@@ -104,7 +104,7 @@ namespace Example
 			}
 
 			// A batch update on the engine stand-in, its display sorted by players, then one server
-			// redialled by the redial list (about eleven one-second ticks of Think).
+			// redialled by the redial list (at the first one-second tick of Think).
 			string engineRoot = Path.Combine(work, "engine");
 			Directory.CreateDirectory(engineRoot);
 			File.WriteAllText(Path.Combine(engineRoot, "example.servers"),

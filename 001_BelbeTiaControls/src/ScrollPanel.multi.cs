@@ -51,11 +51,10 @@ namespace BelbeTia.Controls
 				isDraggingThumb = false;
 				thumbTop = thumb.Top;
 				
-				// A press exactly on the thumb's top or bottom edge leaves currentAction
-				// unchanged, so the previous action repeats.
+				// The thumb's bounds end just above Bottom, so a press on that row pages down.
 				if (e.Y < thumb.Bounds.Top)
 					currentAction = ScrollEventType.LargeDecrement;
-				else if (e.Y > thumb.Bottom)
+				else if (e.Y >= thumb.Bottom)
 					currentAction = ScrollEventType.LargeIncrement;
 				
 				MoveScroll(currentAction);

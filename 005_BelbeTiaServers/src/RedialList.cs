@@ -73,11 +73,9 @@ namespace BelbeTia.Servers
             // from the list stops raising ServerDataChanged.
             item.PropertyChanged += new PropertyChangedEventHandler(serverData_PropertyChanged);
 
-            // trigger redialing of all servers
+            // trigger redialing of all servers at the next one-second tick
             nextRedialTime = DateTime.Now.AddSeconds(1);
-            // Restarting the countdown at the full count means a new server is queried by the
-            // cycle only after about ten one-second ticks.
-            redialCounter = RedialTime;
+            redialCounter = 0;
 
             // insert the item like usual
             base.InsertItem(index, item);

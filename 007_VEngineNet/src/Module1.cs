@@ -343,10 +343,9 @@ internal partial class Module1 {
         return result;
     }
     internal static unsafe int OnClientSort(BelbeTia.VEngineNet.VECallbacksDispatch* dispatch, VEngine* vEngine, int serverIndex1, int serverIndex2) {
-        // The value returned by ClientSort is discarded, and the method always returns 0 whether
-        // or not a listener is present.
+        // The listener's comparison is returned; with no listener every pair compares equal.
         if (GetSyncCallbacks((w*)((nint)dispatch - 4 + 8)) != null) {
-            DerefSyncCallbacks((w*)((nint)dispatch - 4 + 8)).ClientSort(vEngine, serverIndex1, serverIndex2);
+            return DerefSyncCallbacks((w*)((nint)dispatch - 4 + 8)).ClientSort(vEngine, serverIndex1, serverIndex2);
         }
         int result = 0;
         return result;

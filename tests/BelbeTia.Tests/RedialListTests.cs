@@ -69,7 +69,7 @@ namespace BelbeTia.Tests
         }
 
         [Fact]
-        public void QueriesEachServerAfterTheCountdownAndRelaysItOnce()
+        public void QueriesNewServersAtTheNextTickAndRelaysEachOnce()
         {
             var alpha = new ServerData("127.0.0.1:27001");
             var bravo = new ServerData("127.0.0.2:27002");
@@ -81,8 +81,6 @@ namespace BelbeTia.Tests
             Assert.True(alpha.ServerRedial);
             Assert.False(again.ServerRedial);
 
-            Run(9.5);
-            Assert.Empty(changed);
             Run(4, () => changed.Count == 2);
             Run(0.5);
             Assert.Equal(new[] { "127.0.0.1:27001", "127.0.0.2:27002" }, changed.OrderBy(s => s));
@@ -100,9 +98,9 @@ namespace BelbeTia.Tests
             list.PauseOn();
             list.PauseOn();
             list.PauseOff();
-            Run(12.5);
+            Run(2.5);
             Assert.Empty(changed);
-            Assert.Equal(10, list.RedialCounter);
+            Assert.Equal(0, list.RedialCounter);
             Assert.Equal((int)PingValues.NotPinged, alpha.Ping);
             Assert.Equal(0, engine.GetState(0));
         }
@@ -127,7 +125,7 @@ namespace BelbeTia.Tests
             // Once it would answer, nothing asks it any more.
             File.WriteAllText(Path.Combine(root, "game.servers"), Servers.Replace("27003\t-", "27003\t70"));
             Run(2);
-            Assert.Empty(changed);
+            Assert.DoesNotContain("127.0.0.3:27003", changed);
             Assert.Equal((int)PingValues.NotResponding, engine.GetPing(dead.Index));
             Assert.Equal((int)PingValues.NotPinged, dead.Ping);
         }
