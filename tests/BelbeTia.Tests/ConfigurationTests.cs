@@ -68,24 +68,29 @@ namespace BelbeTia.Tests
             Assert.Equal("s3cret<&>", r.Read("Account.Password", typeof(string), SettingSecurity.Encrypt));
         }
 
+        FileStream Lock(string file) { return new FileStream(Path.Combine(root, file), FileMode.Open, FileAccess.ReadWrite, FileShare.None); }
+
         [Fact]
-        public void AFileThatCannotBeOpenedIsNotReplacedByALaterFlush()
+        public void ALockedFileIsNeitherReplacedNorLeftWithoutThePendingChanges()
         {
             var h = new XmlFileStorageHandler(Uri("locked.xml"));
             h.Write("a", typeof(int), 1, SettingSecurity.None);
             h.Flush();
 
             var later = new XmlFileStorageHandler(Uri("locked.xml"));
-            using (new FileStream(Path.Combine(root, "locked.xml"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            using (Lock("locked.xml"))
                 later.Write("b", typeof(int), 2, SettingSecurity.None);
             later.Flush();   // not yet read: nothing written
             Assert.Equal(1, new XmlFileStorageHandler(Uri("locked.xml")).Read("a", typeof(int), SettingSecurity.None));
 
             later.Write("c", typeof(int), 3, SettingSecurity.None);   // read now, and kept with b
+            using (Lock("locked.xml"))
+                later.Flush();   // cannot write: the changes stay pending
             later.Flush();
             var r = new XmlFileStorageHandler(Uri("locked.xml"));
             Assert.Equal(1, r.Read("a", typeof(int), SettingSecurity.None));
             Assert.Equal(2, r.Read("b", typeof(int), SettingSecurity.None));
+            Assert.Equal(3, r.Read("c", typeof(int), SettingSecurity.None));
         }
 
         [Fact]

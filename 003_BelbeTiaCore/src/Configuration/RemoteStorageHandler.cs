@@ -138,7 +138,8 @@ namespace BelbeTia.Core.Configuration
 		public override void Write(string key, Type t, object v, SettingSecurity s)
 		{
 			fileStorage.Write(key, t, v, s);
-			this.isDirty = this.fileStorage.IsDirty;
+			// An upload still owed stays owed.
+			this.isDirty |= this.fileStorage.IsDirty;
 		}
 
 		public override bool ContainsKey(string key)
@@ -149,7 +150,7 @@ namespace BelbeTia.Core.Configuration
 		public override void RemoveKey(string key)
 		{
 			fileStorage.RemoveKey(key);
-			this.isDirty = this.fileStorage.IsDirty;
+			this.isDirty |= this.fileStorage.IsDirty;
 		}
 
 		public override void Flush()

@@ -151,6 +151,7 @@ namespace BelbeTia.Core.Configuration
 				
 				// write to stream.
 				flush(s);
+				this.isDirty = false;
 			}
 			catch (Exception e)
 			{
@@ -160,10 +161,6 @@ namespace BelbeTia.Core.Configuration
 			{
 				if (s != null)
 					s.Close();
-
-				// The dirty flag is cleared even when writing failed, so a failed write is not
-				// retried by the next Flush.
-				this.isDirty = false;
 			}
 		}
 
