@@ -38,7 +38,7 @@ namespace BelbeTia.GOA
 		/// <summary>  The nick is not registered.  This only applies for nick-only namespace gamenames.</summary>
 		GP_LOGIN_BAD_NICK = 0x102,
 		
-		/// <summary>  The e-mail address does not exist.  For uniquenino namespace gamenames, this error means 
+		/// <summary>  The e-mail address does not exist.  For uniquenick namespace gamenames, this error means 
 		/// that the uniquenick was not found.</summary>
 		GP_LOGIN_BAD_EMAIL = 0x103,
 		
