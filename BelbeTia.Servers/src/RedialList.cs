@@ -64,7 +64,7 @@ namespace BelbeTia.Servers
         protected override void InsertItem(int index, ServerData item)
         {
             // make sure the item isn't already in the queue
-            if (this.Contains(item.JoinIPAndPort) != null)
+            if (this.Find(item.JoinIPAndPort) != null)
                 return;
 
             // indicate that the server is being redialed
@@ -109,7 +109,7 @@ namespace BelbeTia.Servers
                 return;
 
             // detach the server and cancel its query
-            ServerData p = (this.Items[index] as ServerData);
+            ServerData p = this.Items[index];
             // The base removal runs first so that Contains(p) is false if an event fires while the
             // server is being detached.
             base.RemoveItem(index);
@@ -143,7 +143,7 @@ namespace BelbeTia.Servers
         /// </summary>
         /// <param name="IPAndPort">The IP address and port that can identify this server on a query list.</param>
         /// <returns>The ServerData object if it exists, otherwise null.</returns>
-        private ServerData Contains(string IPAndPort)
+        private ServerData Find(string IPAndPort)
         {
             // Compares addresses with ==, so two server objects with the same address count as one
             // and the second is not inserted.
@@ -241,8 +241,8 @@ namespace BelbeTia.Servers
         /// Called when a property of a server in the list changes.
         /// </summary>
         /// <param name="sender">The server data that changed.</param>
-        /// <param name="eventS">The event arguments.</param>
-        private void serverData_PropertyChanged(object sender, PropertyChangedEventArgs eventS)
+        /// <param name="e">The event arguments.</param>
+        private void serverData_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // don't put it in if it's already present
             if (serverChangedList.Contains(sender as ServerData))
