@@ -24,11 +24,7 @@ namespace BelbeTia.VEngineNet
         {
             if (this.dispatcher != null)
             {
-                VECallbacksDispatch* dispatch = this.dispatcher;
-                if (dispatch != null)
-                {
-                    NativeMethods.DeleteCallbacksDispatch(dispatch, 1u);
-                }
+                NativeMethods.DeleteCallbacksDispatch(this.dispatcher, 1u);
                 this.dispatcher = null;
             }
         }
@@ -49,18 +45,18 @@ namespace BelbeTia.VEngineNet
         /// A null interface detaches that half: the engine gets a null table for it instead of the
         /// dispatcher.
         /// </summary>
-        public unsafe void SetCallbackObject(IVEngineSyncCallbacks sync, IVEngineAsyncCallbacks @async)
+        public unsafe void SetCallbackObject(IVEngineSyncCallbacks sync, IVEngineAsyncCallbacks async)
         {
             this.syncCallbacks = sync;
-            this.asyncCallbacks = @async;
+            this.asyncCallbacks = async;
             // The async callback table is the dispatcher object itself, passed only when an async
             // handler exists.
-            VECallbacksDispatch* ptr = this.asyncCallbacks != null ? this.dispatcher : null;
-            VECallbacksDispatch* ptr2 = this.syncCallbacks != null ? this.dispatcher : null;
+            VECallbacksDispatch* asyncTable = this.asyncCallbacks != null ? this.dispatcher : null;
+            VECallbacksDispatch* syncDispatcher = this.syncCallbacks != null ? this.dispatcher : null;
             // The sync callback table sits 4 bytes into the dispatcher, which assumes 32-bit
             // pointers. A 64-bit build would hand the engine a misaligned table.
-            VECallbacksDispatch* ptr3 = (ptr2 != null) ? ((VECallbacksDispatch*)((byte*)ptr2 + 4)) : null;
-            NativeMethods.EngineSetCallbacks(this.engine, (VEngineSyncCallbacks*)ptr3, (VEngineAsyncCallbacks*)ptr);
+            VECallbacksDispatch* syncTable = (syncDispatcher != null) ? ((VECallbacksDispatch*)((byte*)syncDispatcher + 4)) : null;
+            NativeMethods.EngineSetCallbacks(this.engine, (VEngineSyncCallbacks*)syncTable, (VEngineAsyncCallbacks*)asyncTable);
         }
 
         /// <summary>

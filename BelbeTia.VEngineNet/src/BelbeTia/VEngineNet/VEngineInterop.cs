@@ -25,17 +25,12 @@ namespace BelbeTia.VEngineNet
             {
                 // The engine is deleted before the synchronizer is released. This stops the engine
                 // from calling into a dispatcher that has already been freed.
-                VEngine* ptr = this.engine;
-                if (ptr != null)
-                {
-                    NativeMethods.DeleteEngine(ptr, 1u);
-                }
+                NativeMethods.DeleteEngine(this.engine, 1u);
                 this.engine = null;
             }
-            CallbackSynchronizer callbackSynchronizer = this.synchronizer;
-            if (callbackSynchronizer != null)
+            if (this.synchronizer != null)
             {
-                callbackSynchronizer.Release();
+                this.synchronizer.Release();
             }
             this.synchronizer = null;
             // Freeing the handle lets the GC collect this object once native code no longer holds
@@ -62,9 +57,9 @@ namespace BelbeTia.VEngineNet
             }
         }
 
-        public void SetCallbackObject(IVEngineSyncCallbacks sync, IVEngineAsyncCallbacks @async)
+        public void SetCallbackObject(IVEngineSyncCallbacks sync, IVEngineAsyncCallbacks async)
         {
-            this.synchronizer.SetCallbackObject(sync, @async);
+            this.synchronizer.SetCallbackObject(sync, async);
         }
 
         public unsafe void InitNewList(int expectedServers, int stringHashItems, int stringHashBuckets, int stringHashSize, int fullDataSize)
@@ -89,36 +84,36 @@ namespace BelbeTia.VEngineNet
         {
             // Array size is the key count times the pointer size. The cap keeps the product
             // within uint; above it the request becomes uint.MaxValue.
-            int num = sortKeys.Length;
-            uint num2;
-            if ((long)num <= (long)(uint.MaxValue / (uint)sizeof(sbyte*)))
+            int keyCount = sortKeys.Length;
+            uint keyArraySize;
+            if (keyCount <= uint.MaxValue / (uint)sizeof(sbyte*))
             {
-                num2 = (uint)num * (uint)sizeof(sbyte*);
+                keyArraySize = (uint)keyCount * (uint)sizeof(sbyte*);
             }
             else
             {
-                num2 = uint.MaxValue;
+                keyArraySize = uint.MaxValue;
             }
-            sbyte** ptr = (sbyte**)NativeMethods.@new(num2);
+            sbyte** nativeSortKeys = (sbyte**)NativeMethods.Alloc(keyArraySize);
             // One byte per flag, matching a native bool.
-            bool* ptr2 = (bool*)NativeMethods.@new((uint)sortAsc.Length);
-            for (int num3 = 0; num3 != sortKeys.Length; num3++)
+            bool* nativeSortAsc = (bool*)NativeMethods.Alloc((uint)sortAsc.Length);
+            for (int i = 0; i != sortKeys.Length; i++)
             {
-                ptr[num3] = MarshalHelper.StringToCharPtr(sortKeys[num3]);
+                nativeSortKeys[i] = MarshalHelper.StringToCharPtr(sortKeys[i]);
             }
-            for (int num3 = 0; num3 != sortAsc.Length; num3++)
+            for (int i = 0; i != sortAsc.Length; i++)
             {
-                ptr2[num3] = sortAsc[num3];
+                nativeSortAsc[i] = sortAsc[i];
             }
-            NativeMethods.EngineSetSortParameters(this.engine, useSortCallback, ptr, ptr2, numSortKeys);
+            NativeMethods.EngineSetSortParameters(this.engine, useSortCallback, nativeSortKeys, nativeSortAsc, numSortKeys);
             // The key strings are freed right after the call, so the engine must copy any key it
             // keeps.
-            for (int num3 = 0; num3 != sortKeys.Length; num3++)
+            for (int i = 0; i != sortKeys.Length; i++)
             {
-                MarshalHelper.FreeCharPtr(ptr[num3]);
+                MarshalHelper.FreeCharPtr(nativeSortKeys[i]);
             }
-            NativeMethods.delete(ptr);
-            NativeMethods.delete(ptr2);
+            NativeMethods.Free(nativeSortKeys);
+            NativeMethods.Free(nativeSortAsc);
         }
 
         public void AddTopLevelRule(string keyname, RuleStorageMethod storageMethod, TldObtainFrom ruleSources, int defaultValue)
@@ -237,10 +232,10 @@ namespace BelbeTia.VEngineNet
         /// </summary>
         public unsafe void GetGamename(int serverIndex, out string gamenameOut, int maxLength)
         {
-            sbyte* ptr = (sbyte*)NativeMethods.@new((uint)maxLength);
+            sbyte* ptr = (sbyte*)NativeMethods.Alloc((uint)maxLength);
             NativeMethods.EngineGetGamename(this.engine, serverIndex, ptr, maxLength);
             gamenameOut = new string(ptr);
-            NativeMethods.delete(ptr);
+            NativeMethods.Free(ptr);
         }
 
         public unsafe int GetUpdateAge(int serverIndex)
@@ -262,14 +257,14 @@ namespace BelbeTia.VEngineNet
         /// </summary>
         public unsafe int GetSumIntValue(int serverCount, string key)
         {
-            int num = 0;
+            int sum = 0;
             sbyte* ptr = MarshalHelper.StringToCharPtr(key);
-            for (int num2 = 0; num2 < serverCount; num2++)
+            for (int serverIndex = 0; serverIndex < serverCount; serverIndex++)
             {
-                num += NativeMethods.EngineGetIntValue(this.engine, num2, ptr);
+                sum += NativeMethods.EngineGetIntValue(this.engine, serverIndex, ptr);
             }
             MarshalHelper.FreeCharPtr(ptr);
-            return num;
+            return sum;
         }
 
         public unsafe void SetIntValue(int serverIndex, string key, int value)

@@ -18,15 +18,15 @@ namespace BelbeTia.VEngineNet
             NativeMethods.__GSIACResult = 1;
             // Each string is converted to a native char buffer that must be freed after the call.
             // The engine must copy any string it keeps.
-            sbyte* ptr = MarshalHelper.StringToCharPtr(queryForGamename);
-            sbyte* ptr2 = MarshalHelper.StringToCharPtr(queryFromGamename);
-            sbyte* ptr3 = MarshalHelper.StringToCharPtr(queryFromKey);
-            sbyte* ptr4 = MarshalHelper.StringToCharPtr(serverFilter);
-            NativeMethods.GM3ListSourceInit(this.gm3ListSource, ptr, (int)serverType, ptr2, ptr3, queryFromVersion, ptr4, getTopLevelData);
-            MarshalHelper.FreeCharPtr(ptr);
-            MarshalHelper.FreeCharPtr(ptr2);
-            MarshalHelper.FreeCharPtr(ptr3);
-            MarshalHelper.FreeCharPtr(ptr4);
+            sbyte* nativeForGamename = MarshalHelper.StringToCharPtr(queryForGamename);
+            sbyte* nativeFromGamename = MarshalHelper.StringToCharPtr(queryFromGamename);
+            sbyte* nativeFromKey = MarshalHelper.StringToCharPtr(queryFromKey);
+            sbyte* nativeFilter = MarshalHelper.StringToCharPtr(serverFilter);
+            NativeMethods.GM3ListSourceInit(this.gm3ListSource, nativeForGamename, (int)serverType, nativeFromGamename, nativeFromKey, queryFromVersion, nativeFilter, getTopLevelData);
+            MarshalHelper.FreeCharPtr(nativeForGamename);
+            MarshalHelper.FreeCharPtr(nativeFromGamename);
+            MarshalHelper.FreeCharPtr(nativeFromKey);
+            MarshalHelper.FreeCharPtr(nativeFilter);
         }
 
         /// <summary>

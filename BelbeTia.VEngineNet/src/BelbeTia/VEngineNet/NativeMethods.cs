@@ -36,10 +36,10 @@ namespace BelbeTia.VEngineNet
         public delegate void TopLevelDataCallback(int serverIndex, sbyte* key, IntPtr userData);
 
         [DllImport(Engine, EntryPoint = "ve_new", CallingConvention = CallingConvention.Cdecl)]
-        public static extern void* @new(uint size);
+        public static extern void* Alloc(uint size);
 
         [DllImport(Engine, EntryPoint = "ve_delete", CallingConvention = CallingConvention.Cdecl)]
-        public static extern void delete(void* p);
+        public static extern void Free(void* p);
 
         [DllImport(Engine, CallingConvention = CallingConvention.Cdecl)]
         public static extern VEngine* CreateEngine();
