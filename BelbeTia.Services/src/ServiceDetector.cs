@@ -132,9 +132,9 @@ namespace BelbeTia.Services
 					ArrayList drives = new ArrayList();
 					foreach(string drive in Directory.GetLogicalDrives())
 					{
-						// Drive type 3 is taken as a fixed local drive, so removable, network and
+						// Only fixed local drives are taken, so removable, network and
 						// optical drives are not scanned by default.
-						if ((Win32Helper.GetDriveType(drive)) == 3)
+						if (Win32Helper.GetDriveType(drive) == (uint)DriveType.Fixed)
 						{
 							drives.Add(drive);
 						}

@@ -234,9 +234,9 @@ namespace BelbeTia.Services
 				translations.Merge(t);
 				return true;
 			}		
-			catch(Exception t)
+			catch(Exception e)
 			{
-				Log.Warning("Unable to deserialize rule map: "+file,t);
+				Log.Warning("Unable to deserialize rule map: "+file,e);
 			}
 			return false;
 		}

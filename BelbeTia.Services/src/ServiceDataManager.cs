@@ -637,8 +637,8 @@ namespace BelbeTia.Services {
 
 			string fullPath = null;
 			foreach (BelbeTia.ServiceSystem.FileInfo fi in ofsi.Files) {
-				BelbeTia.ServiceSystem.FileInfo fi2 = findFileInfo(nfsi.Files, fi.Filename);
-				if (fi2 == null || fi2.Filehash != fi.Filehash) {
+				BelbeTia.ServiceSystem.FileInfo newFile = findFileInfo(nfsi.Files, fi.Filename);
+				if (newFile == null || newFile.Filehash != fi.Filehash) {
 					if (ServiceFileExists(ofsi.ID, fi.Filename, true, ref fullPath)) {
 						if (delete == null) {
 							delete = new ArrayList();
@@ -919,13 +919,13 @@ namespace BelbeTia.Services {
 				statusData.Items[id] = status;
 				statusData.Changed = true;
 			}
-			if (status.KnownModTimes[0] != detectTime) statusData.Changed = true;
-			if (status.KnownModTimes[1] != fullTime) statusData.Changed = true;
-			if (status.KnownModTimes[2] != fileTime) statusData.Changed = true;
+			if (status.KnownModTimes[(int)ServiceDataType.Detect] != detectTime) statusData.Changed = true;
+			if (status.KnownModTimes[(int)ServiceDataType.Full] != fullTime) statusData.Changed = true;
+			if (status.KnownModTimes[(int)ServiceDataType.Files] != fileTime) statusData.Changed = true;
 			if (ks.KnownChildModTime != childTime) knownData.Changed = true;
-			status.KnownModTimes[0] = detectTime;
-			status.KnownModTimes[1] = fullTime;
-			status.KnownModTimes[2] = fileTime;
+			status.KnownModTimes[(int)ServiceDataType.Detect] = detectTime;
+			status.KnownModTimes[(int)ServiceDataType.Full] = fullTime;
+			status.KnownModTimes[(int)ServiceDataType.Files] = fileTime;
 			ks.KnownChildModTime = childTime;
 		}
 

@@ -298,7 +298,6 @@ namespace BelbeTia.Services
 			// never retried.
 			rules = new System.Collections.Hashtable();
 
-			string section;
 			string[] data = null;
 			string[] parts;
 
@@ -328,9 +327,8 @@ namespace BelbeTia.Services
 			}
 
 			char[] sep = new char[] { '=' };
-			foreach (object obj in data)
+			foreach (string section in data)
 			{
-				section = (string)obj;
 				// Split at the first '=' only, so a value may hold '=' itself. A repeated key keeps
 				// the last entry. "Key=" stores an empty value, which parseRule treats as no rule.
 				parts = section.Split(sep, 2);

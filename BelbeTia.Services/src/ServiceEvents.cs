@@ -1,8 +1,6 @@
 using System;
 
 namespace BelbeTia.Services {
-	// ServiceChangedEventArgs and ServiceFileChangedEventArgs, which carry a Service, are in
-	// ServiceChangedEvents.cs.
 	#region DataEvents
 	public delegate void ServiceAddedEventHandler(object sender, ServiceAddedEventArgs e);
 	public class ServiceAddedEventArgs:EventArgs {
