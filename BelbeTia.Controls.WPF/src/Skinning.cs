@@ -23,12 +23,10 @@ namespace BelbeTia.Controls.WPF
     public class Skinning
     {
 
-        // Fields
         private static string current;
         private static EventHandler skinChangedHandler;
         private static Hashtable basecounts = new Hashtable();
 
-        // Events
         public static event EventHandler SkinChanged
         {
             // Synchronised accessors keep concurrent subscriptions from losing handlers on the
@@ -45,7 +43,6 @@ namespace BelbeTia.Controls.WPF
             }
         }
 
-        // Methods
         static Skinning()
         {
             try
@@ -53,11 +50,7 @@ namespace BelbeTia.Controls.WPF
                 // Starts as empty so the first CurrentName assignment never matches the current
                 // value and is not skipped.
                 current = "";
-                string skin = null;
-                if (string.IsNullOrEmpty(skin))
-                {
-                    skin = ConfigurationSettings.AppSettings["Skinning.Default"];
-                }
+                string skin = ConfigurationSettings.AppSettings["Skinning.Default"];
                 if (string.IsNullOrEmpty(skin))
                 {
                     skin = "Default";
@@ -80,7 +73,6 @@ namespace BelbeTia.Controls.WPF
         }
 
 
-        // Properties
         public static string CurrentName
         {
             get
@@ -156,7 +148,6 @@ namespace BelbeTia.Controls.WPF
         }
 
 
-        // Methods
 
         private static bool IsValidSkinDirectory(string path)
         {
@@ -170,7 +161,6 @@ namespace BelbeTia.Controls.WPF
 
         public static object LoadXamlObject(string file)
         {
-            object obj2 = null;
             string path = Path.Combine(Skinning.CurrentFullPath, file);
             try
             {
@@ -192,7 +182,7 @@ namespace BelbeTia.Controls.WPF
                 Skinning.displayInnerMostException(path, e);
             }
             // Null is returned when the file is missing or cannot be parsed.
-            return obj2;
+            return null;
         }
 
         public static void NextSkin()
@@ -224,8 +214,7 @@ namespace BelbeTia.Controls.WPF
 
         public static Window CreateWindow(Type t, object[] args)
         {
-            Window window = null;
-            window = (Window)Activator.CreateInstance(t, args);
+            Window window = (Window)Activator.CreateInstance(t, args);
             RegisterWindow(window);
             return window;
         }
@@ -242,8 +231,7 @@ namespace BelbeTia.Controls.WPF
 
         public static BitmapImage LoadImage(string path, bool assert)
         {
-            string currentDirectory = null;
-            currentDirectory = Environment.CurrentDirectory;
+            string currentDirectory = Environment.CurrentDirectory;
             // Relative paths are resolved against the current skin folder. If the file is not
             // found there, they are resolved against the Default folder instead.
             Environment.CurrentDirectory = CurrentFullPath;
@@ -329,8 +317,7 @@ namespace BelbeTia.Controls.WPF
                 rd.MergedDictionaries[start].Clear();
                 rd.MergedDictionaries.RemoveAt(start);
             }
-            ResourceDictionary item = null;
-            item = Skinning.LoadXamlObject(scope + "Resources.xaml") as ResourceDictionary;
+            ResourceDictionary item = Skinning.LoadXamlObject(scope + "Resources.xaml") as ResourceDictionary;
             if (item != null)
             {
                 rd.MergedDictionaries.Add(item);
@@ -340,10 +327,10 @@ namespace BelbeTia.Controls.WPF
 
         private static void displayInnerMostException(string path, Exception e)
         {
-            string x = ConfigurationSettings.AppSettings["Skinning.DisplayErrors"];
+            string displayErrors = ConfigurationSettings.AppSettings["Skinning.DisplayErrors"];
             // Compared with "True" exactly, so "true" in configuration does not show the message
             // box.
-            if (x != bool.TrueString)
+            if (displayErrors != bool.TrueString)
             {
                 return;
             }

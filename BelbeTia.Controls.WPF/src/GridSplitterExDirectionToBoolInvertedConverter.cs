@@ -10,12 +10,12 @@ namespace BelbeTia.Controls.WPF
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            object direction = BoolToGridSplitterExDirectionConverter.DoConvertBack(value, targetType, parameter, culture);
-            if(direction is bool)
+            object result = BoolToGridSplitterExDirectionConverter.DoConvertBack(value, targetType, parameter, culture);
+            if(result is bool)
             {
-                direction = !((bool)direction);
+                result = !((bool)result);
             }
-            return direction;
+            return result;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -64,7 +64,7 @@ namespace BelbeTia.Controls.WPF
 
             // A control that has not loaded yet may have no generated rows, so shading is repeated
             // once on Loaded.
-            if (((ItemsControl)obj).IsLoaded)
+            if (control.IsLoaded)
                 return;
 
             control.Loaded += new RoutedEventHandler(OnItemsLoaded);

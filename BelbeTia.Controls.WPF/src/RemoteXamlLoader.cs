@@ -31,7 +31,7 @@ namespace BelbeTia.Controls.WPF
 
         public object Content
         {
-            get { return (object)GetValue(ContentProperty); }
+            get { return GetValue(ContentProperty); }
             set { SetValue(ContentProperty, value); }
         }
 

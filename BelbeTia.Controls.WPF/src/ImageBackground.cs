@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Markup;
-using DManager = System.Drawing;
 using BelbeTia.DataModel;
 using BelbeTia.Core.Win32;
 
@@ -21,8 +20,8 @@ namespace BelbeTia.Controls.WPF
         private bool resetRegion = false;
 
         // Form the drawing color of the shape color for the window
-        private DManager.Color shapeColor = DManager.Color.Magenta;
-        public DManager.Color ShapeColor { get { return shapeColor; } set { shapeColor = value; } }
+        private System.Drawing.Color shapeColor = System.Drawing.Color.Magenta;
+        public System.Drawing.Color ShapeColor { get { return shapeColor; } set { shapeColor = value; } }
 
         static ImageBackground()
         {
@@ -70,7 +69,7 @@ namespace BelbeTia.Controls.WPF
             if (shape)
             {
                 // Obtain the created region
-                DManager.Region region = getRegion();
+                System.Drawing.Region region = getRegion();
                 // visualBackground stays null if no ancestor is a Window; the region is then
                 // applied with a null window.
                 SkinnedWindow.SetWindowClientRegion(visualBackground as Window, region);
@@ -99,11 +98,11 @@ namespace BelbeTia.Controls.WPF
 
         private void getVisualBackground()
         {
-            for (System.Windows.DependencyObject child = this.VisualParent; child != null; child = VisualTreeHelper.GetParent(child))
+            for (DependencyObject ancestor = this.VisualParent; ancestor != null; ancestor = VisualTreeHelper.GetParent(ancestor))
             {
-                if (child is System.Windows.Window)
+                if (ancestor is Window)
                 {
-                    visualBackground = child as System.Windows.Media.Visual;
+                    visualBackground = ancestor as Visual;
                     return;
                 }
             }
@@ -138,9 +137,9 @@ namespace BelbeTia.Controls.WPF
             tileList.Add(tile);
         }
 
-        private DManager.Region getRegion()
+        private System.Drawing.Region getRegion()
         {
-            DManager.Region fullRegion = new DManager.Region();
+            System.Drawing.Region fullRegion = new System.Drawing.Region();
             // A new Region is infinite, so it has to be emptied before the tile regions are
             // unioned in.
             fullRegion.MakeEmpty();
@@ -163,7 +162,7 @@ namespace BelbeTia.Controls.WPF
                 return;
 
             WindowInteropHelper helper = new WindowInteropHelper(win);
-            using (DManager.Graphics gFx = DManager.Graphics.FromHwnd(helper.Handle))
+            using (System.Drawing.Graphics gFx = System.Drawing.Graphics.FromHwnd(helper.Handle))
             {
                 // A null region removes the window region, making the whole window visible again;
                 // true repaints it.

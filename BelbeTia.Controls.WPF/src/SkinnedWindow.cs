@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Interop;
 using BelbeTia.Core.Win32;
-using DManager = System.Drawing;
 
 namespace BelbeTia.Controls.WPF
 {
@@ -14,7 +13,7 @@ namespace BelbeTia.Controls.WPF
         /// Makes region, given in device pixels relative to the window's client area, the visible
         /// shape of the window. Does nothing for a null window or one that has no handle yet.
         /// </summary>
-        public static void SetWindowClientRegion(Window window, DManager.Region region)
+        public static void SetWindowClientRegion(Window window, System.Drawing.Region region)
         {
             if (window == null)
                 return;
@@ -30,8 +29,8 @@ namespace BelbeTia.Controls.WPF
             Point corner = client;
             if (window.WindowState == WindowState.Normal && !double.IsNaN(window.Left) && !double.IsNaN(window.Top))
                 corner = new Point(ScaleUI.XToDevice(window.Left), ScaleUI.YToDevice(window.Top));
-            using (DManager.Region windowRegion = region.Clone())
-            using (DManager.Graphics g = DManager.Graphics.FromHwnd(hwnd))
+            using (System.Drawing.Region windowRegion = region.Clone())
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(hwnd))
             {
                 windowRegion.Translate((int)System.Math.Round(client.X - corner.X), (int)System.Math.Round(client.Y - corner.Y));
                 // The window owns the region handle once it is set; it is freed here only if it

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using BelbeTia.Controls.WPF;
 using BelbeTia.Drawing;
-using DManager = System.Drawing;
 
 namespace BelbeTia.DataModel
 {
@@ -18,15 +17,15 @@ namespace BelbeTia.DataModel
     public class Tile
     {
         private Image image;
-        private DManager.Color shapeColor;
+        private System.Drawing.Color shapeColor;
 
         // Cached region, at the image's own origin, and what it was built from
-        private DManager.Region region;
+        private System.Drawing.Region region;
         private ImageSource regionSource;
         private int regionWidth;
         private int regionHeight;
 
-        public Tile(Image image, DManager.Color shapeColor)
+        public Tile(Image image, System.Drawing.Color shapeColor)
         {
             this.image = image;
             this.shapeColor = shapeColor;
@@ -38,9 +37,9 @@ namespace BelbeTia.DataModel
         /// ancestor of the image. An image with no source, no size or a source still downloading
         /// gives an empty region; the result is never null.
         /// </summary>
-        public DManager.Region GetRegion(Visual relativeTo)
+        public System.Drawing.Region GetRegion(Visual relativeTo)
         {
-            DManager.Region result = new DManager.Region();
+            System.Drawing.Region result = new System.Drawing.Region();
             result.MakeEmpty();
 
             int width = (int)Math.Ceiling(ScaleUI.XToDevice(image.ActualWidth));
@@ -70,7 +69,7 @@ namespace BelbeTia.DataModel
             return result;
         }
 
-        private DManager.Region createRegion(int width, int height)
+        private System.Drawing.Region createRegion(int width, int height)
         {
             // Render the source as the image shows it, in device pixels, over the shape colour, so
             // that transparent parts of the source are cut out as well.
@@ -89,10 +88,10 @@ namespace BelbeTia.DataModel
             int stride = width * 4;
             byte[] pixels = new byte[stride * height];
             target.CopyPixels(pixels, stride, 0);
-            using (DManager.Bitmap bitmap = new DManager.Bitmap(width, height, DManager.Imaging.PixelFormat.Format32bppArgb))
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
             {
-                DManager.Imaging.BitmapData data = bitmap.LockBits(new DManager.Rectangle(0, 0, width, height),
-                    DManager.Imaging.ImageLockMode.WriteOnly, DManager.Imaging.PixelFormat.Format32bppArgb);
+                System.Drawing.Imaging.BitmapData data = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, width, height),
+                    System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
                 for (int row = 0; row < height; row++)
                     System.Runtime.InteropServices.Marshal.Copy(pixels, row * stride, data.Scan0 + row * data.Stride, stride);
                 bitmap.UnlockBits(data);
