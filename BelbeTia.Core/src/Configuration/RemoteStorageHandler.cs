@@ -187,12 +187,12 @@ namespace BelbeTia.Core.Configuration
             }
 						return;
 					}
-					string[] fileResults = (String[])upload.ResponseHeaders.GetValues("Sake-File-Result");
+					string[] fileResults = upload.ResponseHeaders.GetValues("Sake-File-Result");
 					if (fileResults == null || fileResults.Length == 0)
 						{ Log.Warning("No Sake-File-Result from: " + uploadURL); return; }
 					if (fileResults[0] != "0")
-						{ Log.Warning("Non-zero Sake-File-Result: " + fileResults[0].ToString() + " from: " + uploadURL); return; }
-					string[] fileIDs = (String[])upload.ResponseHeaders.GetValues("Sake-File-ID");
+						{ Log.Warning("Non-zero Sake-File-Result: " + fileResults[0] + " from: " + uploadURL); return; }
+					string[] fileIDs = upload.ResponseHeaders.GetValues("Sake-File-ID");
 					if (fileIDs == null || fileIDs.Length == 0)
 						{ Log.Warning("No Sake-File-ID from: " + uploadURL); return; }
 

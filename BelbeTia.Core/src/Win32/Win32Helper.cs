@@ -136,7 +136,7 @@ namespace BelbeTia.Core.Win32
 		/// <summary>The "key=value" lines of a section of an INI file; false when the file or section is missing.</summary>
 		public static bool GetPrivateProfileSection(string section, string file, out string[] lines)
 		{
-			List<string> found = readSection(section, file);
+			List<string> found = ReadSection(section, file);
 			lines = found == null ? new string[0] : found.ToArray();
 			return found != null;
 		}
@@ -148,7 +148,7 @@ namespace BelbeTia.Core.Win32
 		public static int GetPrivateProfileString(string section, string key, string defaultValue, StringBuilder buffer, int size, string file)
 		{
 			string value = defaultValue ?? string.Empty;
-			List<string> lines = readSection(section, file);
+			List<string> lines = ReadSection(section, file);
 			if (lines != null)
 			{
 				foreach (string line in lines)
@@ -197,7 +197,7 @@ namespace BelbeTia.Core.Win32
 		}
 
 		/// <summary>The non-empty, non-comment lines of a section, or null when the file or section is missing.</summary>
-		private static List<string> readSection(string section, string file)
+		private static List<string> ReadSection(string section, string file)
 		{
 			if (!File.Exists(file))
 			{

@@ -9,9 +9,7 @@ namespace BelbeTia.Core.Diagnostics
         private static Settings tracking = new Settings("tracking.xml");
 
         public Track()
-            : base()
         {
-            return;
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// The event delegates of the subscription proxy's asynchronous calls (WP_WebServices.cs).
+// The event delegates of the subscription proxy's asynchronous calls (BelbeTiaSubscriptionServices.cs).
 namespace BelbeTia.Core.UserFeatures {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.1433")]

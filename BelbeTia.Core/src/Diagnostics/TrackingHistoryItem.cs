@@ -13,7 +13,6 @@ namespace BelbeTia.Core.Diagnostics
         private DateTime when;
 
         public TrackingHistoryItem(DateTime when, string arguments)
-            : base()
         {
             this.when = when;
             this.arguments = arguments;

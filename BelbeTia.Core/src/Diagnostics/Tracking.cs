@@ -58,8 +58,6 @@ namespace BelbeTia.Core.Diagnostics
             // TrackUsageCompleted is the callback, and no state object is passed.
             trackUsage.BeginInvoke(productID, versionUniqueID,
                 distributionID, userID, uniqueID, TrackUsageCompleted, null);
-
-            return;
         }
 
         /// <summary>

@@ -20,10 +20,9 @@ namespace BelbeTia.Core.Collections
         /// Only the single Moved event is raised, or dirty set, by Move itself.
         /// </summary>
         private bool moving;
-        private WatchChangedEventHandler acWatchChanged;
+        private WatchChangedEventHandler watchChanged;
 
         public WatchList()
-            : base()
         {
         }
 
@@ -99,11 +98,11 @@ namespace BelbeTia.Core.Collections
         {
             add
             {
-                acWatchChanged += value;
+                watchChanged += value;
             }
             remove
             {
-                acWatchChanged -= value;
+                watchChanged -= value;
             }
         }
 
@@ -204,9 +203,9 @@ namespace BelbeTia.Core.Collections
         {
             if (EventsEnabled)
             {
-                if (acWatchChanged != null)
+                if (watchChanged != null)
                 {
-                    acWatchChanged(this, ea);
+                    watchChanged(this, ea);
                 }
             }
         }

@@ -72,7 +72,7 @@ namespace BelbeTia.Core
 			this.providers	= new Dictionary<string, IParameterProvider>();
 
 			// REGKEY is registered here, so adding another provider under that token throws.
-			this.AddProvider("REGKEY", new RegistryProvier());
+			this.AddProvider("REGKEY", new RegistryProvider());
 		}
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace BelbeTia.Core
 		/// <summary>
 		/// Pulls data from the registry.  Registry key should be in the form of $REGKEY(root_key|sub_key|value_name)$
 		/// </summary>
-		private class RegistryProvier : IParameterProvider
+		private class RegistryProvider : IParameterProvider
 		{
 			/// <summary>
 			/// The text between the parentheses is parsed as a full registry path, so a malformed

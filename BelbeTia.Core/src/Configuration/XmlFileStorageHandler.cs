@@ -18,7 +18,7 @@ namespace BelbeTia.Core.Configuration
 	{
 		private Hashtable cache;
 		private string scope;
-		private XmlTextWriter xml;
+		private XmlTextWriter xmlWriter;
 		private bool isDirty;
 		#region Properties & Methods
 
@@ -413,7 +413,7 @@ namespace BelbeTia.Core.Configuration
 				if (cur[i] == "")
 					break;
 
-				xml.WriteEndElement();
+				xmlWriter.WriteEndElement();
 				this.scope = scopePop(this.scope);
 			}
 
@@ -422,8 +422,8 @@ namespace BelbeTia.Core.Configuration
 			{
 				if (nxt[i] != "")
 				{
-					xml.WriteStartElement("section");
-					xml.WriteAttributeString("name", nxt[i]);
+					xmlWriter.WriteStartElement("section");
+					xmlWriter.WriteAttributeString("name", nxt[i]);
 					this.scope = scopePush(this.scope, nxt[i]);
 				}
 			}
@@ -434,12 +434,12 @@ namespace BelbeTia.Core.Configuration
 			// strip everything before the last '.'
 			string k = key.Remove(0, key.LastIndexOf('.') + 1);
 
-			this.xml.WriteStartElement("data");
-			this.xml.WriteAttributeString("key", k);
+			this.xmlWriter.WriteStartElement("data");
+			this.xmlWriter.WriteAttributeString("key", k);
 			// The value is written raw because it is already escaped or serialized XML. Encrypted
 			// values are written as they stand.
-			this.xml.WriteRaw(xml);
-			this.xml.WriteEndElement();
+			this.xmlWriter.WriteRaw(xml);
+			this.xmlWriter.WriteEndElement();
 		}
 
 		private void writeSetting(string key, string xml)
@@ -569,15 +569,15 @@ namespace BelbeTia.Core.Configuration
 			// Starts from an empty scope because outputScope compares against this.scope, which
 			// read or an earlier flush may have left set.
 			this.scope = "";
-			this.xml = null;
+			this.xmlWriter = null;
 
 			try
 			{
-				xml = new XmlTextWriter(xmlStream, System.Text.Encoding.UTF8);
-				xml.Formatting = Formatting.Indented;
+				xmlWriter = new XmlTextWriter(xmlStream, System.Text.Encoding.UTF8);
+				xmlWriter.Formatting = Formatting.Indented;
 
-				xml.WriteStartDocument();
-				xml.WriteStartElement("configuration");
+				xmlWriter.WriteStartDocument();
+				xmlWriter.WriteStartElement("configuration");
 
 				// sort the cache, so we get consistent ordering between writes
 				SortedList scache = new SortedList(this.cache);
@@ -585,12 +585,12 @@ namespace BelbeTia.Core.Configuration
 					writeSetting((string)de.Key, (string)de.Value);
 			
 				// Sections still open are closed automatically when the writer is closed.
-				xml.WriteEndElement();
+				xmlWriter.WriteEndElement();
 			}
 			finally
 			{
-				if (xml != null)
-					xml.Close();
+				if (xmlWriter != null)
+					xmlWriter.Close();
 			}
 		}
 

@@ -81,7 +81,7 @@ namespace BelbeTia.Core
 			// Dequeue throws on an empty queue, so the count is checked first.
 			if (this.Count != 0)
 			{
-				PendingEvent e = (PendingEvent)this.Dequeue();
+				PendingEvent e = this.Dequeue();
 
 				// A null entry is dropped but reported as false, so FireAll stops there and leaves
 				// any later events queued.

@@ -18,7 +18,7 @@ namespace BelbeTia.Core
         // handle/controller of all the instances
         private Mutex mutex;
         // defines whether the mutex was newly created by this instance
-        private bool newMutextCreated;
+        private bool newMutexCreated;
         // defines the name of the shared memory file
         private string filename;
         // the window object to listen for data from other instances
@@ -53,7 +53,7 @@ namespace BelbeTia.Core
         {
             get
             {
-                return this.newMutextCreated;
+                return this.newMutexCreated;
             }
         }
 
@@ -72,10 +72,10 @@ namespace BelbeTia.Core
                 identifier = string.Empty;
             }
             string mutexName = "Local\\" + identifier;
-            // Requests initial ownership. newMutextCreated is true only if this process created
+            // Requests initial ownership. newMutexCreated is true only if this process created
             // the named mutex, and that flag decides everything else this class does. "Local\"
             // limits the mutex to the current session.
-            this.mutex = new Mutex(true, mutexName, out this.newMutextCreated);
+            this.mutex = new Mutex(true, mutexName, out this.newMutexCreated);
             // A second instance must not listen for data, so it unhooks and closes its hidden
             // window. RaiseOtherProcess still calls Send on that window afterwards.
             if (!IsSingleInstance)
@@ -110,7 +110,7 @@ namespace BelbeTia.Core
         {
             // Only the first instance publishes its window handle. A zero handle would tell later
             // instances that there is nothing to raise.
-            if (!this.newMutextCreated || handle == IntPtr.Zero)
+            if (!this.newMutexCreated || handle == IntPtr.Zero)
             {
                 return;
             }
@@ -181,7 +181,7 @@ namespace BelbeTia.Core
                 hiddenWindow = null;
             }
             // if mutex file also created, then clear the mutex
-            if (this.newMutextCreated)
+            if (this.newMutexCreated)
             {
                 // Release only when this instance created, and so owns, the mutex. ReleaseMutex
                 // must run on the thread that owns the mutex, or it throws.

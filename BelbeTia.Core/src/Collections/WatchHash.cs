@@ -17,7 +17,6 @@ namespace BelbeTia.Core.Collections
         private bool dirty;
 
         public WatchHash()
-            : base()
         {
         }
 

@@ -35,13 +35,13 @@ namespace BelbeTia.Core.Configuration
 			return Settings.AppSettings[s.Key, this];
 		}
 
-		protected void SetSetting(Setting s, object _value)
+		protected void SetSetting(Setting s, object value)
 		{
 			// Failures while storing are swallowed, so the caller gets no signal that the value
 			// was not kept.
 			try
 			{
-				Settings.AppSettings[s.Key, this] = _value;
+				Settings.AppSettings[s.Key, this] = value;
 			}
 			catch
 			{

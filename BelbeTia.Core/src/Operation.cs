@@ -1,6 +1,5 @@
 using System;
 using BelbeTia.Core.Diagnostics;
-using BelbeTia.Core.Resources;
 
 namespace BelbeTia.Core
 {

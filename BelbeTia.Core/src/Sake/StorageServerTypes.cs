@@ -1,5 +1,5 @@
 // The storage service proxy's types that StorageServer.cs uses: its result codes, the value classes
-// of RecordValue, and the event types of its asynchronous calls.
+// of RecordValue not in StorageServer.cs, and the event types of its asynchronous calls.
 namespace BelbeTia.Core.Sake {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.1433")]

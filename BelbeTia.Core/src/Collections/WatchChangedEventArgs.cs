@@ -70,7 +70,6 @@ namespace BelbeTia.Core.Collections
         }
 
         public WatchChangedEventArgs(WatchChangedType t, object v, object n, object o)
-            : base()
         {
             changeType = t;
             value = v;
@@ -79,7 +78,6 @@ namespace BelbeTia.Core.Collections
         }
 
         public WatchChangedEventArgs(WatchChangedType t)
-            : base()
         {
             changeType = t;
         }

@@ -72,16 +72,16 @@ namespace BelbeTia.Core.Configuration
 			get { return defaultInstance; }
 		}
 
-		public string GetString(string key, string dflt)
+		public string GetString(string key, string defaultValue)
 		{
 			lock (values)
 			{
 				string value;
-				return values.TryGetValue(key, out value) ? value : dflt;
+				return values.TryGetValue(key, out value) ? value : defaultValue;
 			}
 		}
 
-		public bool GetBool(string key, bool dflt)
+		public bool GetBool(string key, bool defaultValue)
 		{
 			string value = GetString(key, null);
 			bool result;
@@ -89,7 +89,7 @@ namespace BelbeTia.Core.Configuration
 				return true;
 			if (value == "0")
 				return false;
-			return bool.TryParse(value, out result) ? result : dflt;
+			return bool.TryParse(value, out result) ? result : defaultValue;
 		}
 
 		private void refresh()

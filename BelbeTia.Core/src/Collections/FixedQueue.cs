@@ -23,7 +23,7 @@ namespace BelbeTia.Core.Collections
 		/// Sets max number of elements in the queue.
 		/// </summary>
 		/// <param name="size">Max number of elements to allow in queue</param>
-		public FixedQueue(int size) : base()
+		public FixedQueue(int size)
 		{
 			this.maxSize = size;
 		}

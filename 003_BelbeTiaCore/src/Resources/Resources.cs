@@ -1,4 +1,0 @@
-// The namespace of Core's resources; Operation.cs imports it.
-namespace BelbeTia.Core.Resources
-{
-}
