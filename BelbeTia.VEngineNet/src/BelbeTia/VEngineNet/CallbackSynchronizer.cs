@@ -67,10 +67,9 @@ namespace BelbeTia.VEngineNet
         public virtual void ItemCountUpdated(int newCount)
         {
             // Arguments are boxed into an array because BeginInvoke takes them as object[].
-            object[] args = null;
             if (this.synchronizingObject != null && this.synchronizingObject.InvokeRequired)
             {
-                args = new object[]
+                object[] args = new object[]
                 {
                     newCount
                 };
@@ -92,10 +91,9 @@ namespace BelbeTia.VEngineNet
         /// </summary>
         public virtual void VisibleItemUpdated(int firstUpdatedDisplayIndex, int lastUpdatedDisplayIndex)
         {
-            object[] args = null;
             if (this.synchronizingObject != null && this.synchronizingObject.InvokeRequired)
             {
-                args = new object[]
+                object[] args = new object[]
                 {
                     firstUpdatedDisplayIndex,
                     lastUpdatedDisplayIndex
@@ -111,10 +109,9 @@ namespace BelbeTia.VEngineNet
 
         public virtual void VisibleItemUpdated(int displayIndex)
         {
-            object[] args = null;
             if (this.synchronizingObject != null && this.synchronizingObject.InvokeRequired)
             {
-                args = new object[]
+                object[] args = new object[]
                 {
                     displayIndex
                 };
@@ -132,10 +129,9 @@ namespace BelbeTia.VEngineNet
         /// </summary>
         public virtual void VisibleRangeUpdated(int firstItemVisible, int delta)
         {
-            object[] args = null;
             if (this.synchronizingObject != null && this.synchronizingObject.InvokeRequired)
             {
-                args = new object[]
+                object[] args = new object[]
                 {
                     firstItemVisible,
                     delta
@@ -151,10 +147,9 @@ namespace BelbeTia.VEngineNet
 
         public virtual void SelectedItemUpdated(int selectedItemIndex)
         {
-            object[] args = null;
             if (this.synchronizingObject != null && this.synchronizingObject.InvokeRequired)
             {
-                args = new object[]
+                object[] args = new object[]
                 {
                     selectedItemIndex
                 };
@@ -173,10 +168,9 @@ namespace BelbeTia.VEngineNet
         /// </summary>
         public virtual void BatchUpdateProgress(BatchUpdateState currentStep, int curStepPercent)
         {
-            object[] args = null;
             if (this.synchronizingObject != null && this.synchronizingObject.InvokeRequired)
             {
-                args = new object[]
+                object[] args = new object[]
                 {
                     currentStep,
                     curStepPercent
@@ -192,10 +186,9 @@ namespace BelbeTia.VEngineNet
 
         public virtual void FullDataUpdated(int serverIndex)
         {
-            object[] args = null;
             if (this.synchronizingObject != null && this.synchronizingObject.InvokeRequired)
             {
-                args = new object[]
+                object[] args = new object[]
                 {
                     serverIndex
                 };

@@ -276,11 +276,11 @@ namespace BelbeTia.VEngineNet
 
         public unsafe void SetStringValue(int serverIndex, string key, string value)
         {
-            sbyte* ptr = MarshalHelper.StringToCharPtr(key);
-            sbyte* ptr2 = MarshalHelper.StringToCharPtr(value);
-            NativeMethods.EngineSetStringValue(this.engine, serverIndex, ptr, ptr2);
-            MarshalHelper.FreeCharPtr(ptr);
-            MarshalHelper.FreeCharPtr(ptr2);
+            sbyte* nativeKey = MarshalHelper.StringToCharPtr(key);
+            sbyte* nativeValue = MarshalHelper.StringToCharPtr(value);
+            NativeMethods.EngineSetStringValue(this.engine, serverIndex, nativeKey, nativeValue);
+            MarshalHelper.FreeCharPtr(nativeKey);
+            MarshalHelper.FreeCharPtr(nativeValue);
         }
 
         public unsafe int GetExtendedIntValue(int serverIndex, string key, int defaultValue)
@@ -311,20 +311,20 @@ namespace BelbeTia.VEngineNet
 
         public unsafe void SetExtendedStringValue(uint publicIP, ushort publicPort, string key, string value)
         {
-            sbyte* ptr = MarshalHelper.StringToCharPtr(key);
-            sbyte* ptr2 = MarshalHelper.StringToCharPtr(value);
-            NativeMethods.EngineSetExtendedStringValue(this.engine, publicIP, publicPort, ptr, ptr2);
-            MarshalHelper.FreeCharPtr(ptr);
-            MarshalHelper.FreeCharPtr(ptr2);
+            sbyte* nativeKey = MarshalHelper.StringToCharPtr(key);
+            sbyte* nativeValue = MarshalHelper.StringToCharPtr(value);
+            NativeMethods.EngineSetExtendedStringValue(this.engine, publicIP, publicPort, nativeKey, nativeValue);
+            MarshalHelper.FreeCharPtr(nativeKey);
+            MarshalHelper.FreeCharPtr(nativeValue);
         }
 
         public unsafe void SetExtendedStringValue(int serverIndex, string key, string value)
         {
-            sbyte* ptr = MarshalHelper.StringToCharPtr(key);
-            sbyte* ptr2 = MarshalHelper.StringToCharPtr(value);
-            NativeMethods.EngineSetExtendedStringValue(this.engine, serverIndex, ptr, ptr2);
-            MarshalHelper.FreeCharPtr(ptr);
-            MarshalHelper.FreeCharPtr(ptr2);
+            sbyte* nativeKey = MarshalHelper.StringToCharPtr(key);
+            sbyte* nativeValue = MarshalHelper.StringToCharPtr(value);
+            NativeMethods.EngineSetExtendedStringValue(this.engine, serverIndex, nativeKey, nativeValue);
+            MarshalHelper.FreeCharPtr(nativeKey);
+            MarshalHelper.FreeCharPtr(nativeValue);
         }
 
         public unsafe void RemoveExtendedValue(uint publicIP, ushort publicPort, string key)
