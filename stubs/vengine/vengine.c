@@ -1,6 +1,6 @@
 /*
- * Stand-in for the native server-list engine that BelbeTia.VEngineNet (007) wraps: the C entry
- * points that 007's NativeMethods imports from "vengine" (libvengine.so beside the assemblies).
+ * Stand-in for the native server-list engine that BelbeTia.VEngineNet wraps: the C entry
+ * points that its NativeMethods imports from "vengine" (libvengine.so beside the assemblies).
  *
  * The real engine asks a master server for a game's servers, then pings and queries each server.
  * Here a list source's master server is a fixture file under the engine's disk root,
